@@ -1,0 +1,116 @@
+using System;
+using System.IO.Pipes;
+using System.Windows.Forms;
+
+namespace LanvoTro
+{
+    /// <summary>
+    /// Exchanges single bytes with a local pipe server. Every call checks isConnectedToServer first
+    /// and returns 0 without touching the pipe when it is false.
+    /// </summary>
+    class NamedPipeClient
+    {
+        private NamedPipeClientStream pipeClient;
+        private Boolean isConnectedToServer;
+        public NamedPipeClient()
+        {
+            // "." is the local machine; the pipe name must match the one the server creates.
+            this.pipeClient = new NamedPipeClientStream(
+                    ".", "NamedPipeServer_WinPowerPV",
+                    PipeDirection.InOut);
+            // Byte mode ignores message boundaries, so each Read takes whatever bytes are
+            // available.
+            pipeClient.ReadMode = PipeTransmissionMode.Byte;
+            this.isConnectedToServer = false;
+        }
+
+        /// <summary>
+        /// The stream is closed only when the garbage collector finalizes this object, since the
+        /// class has no Dispose.
+        /// </summary>
+        ~NamedPipeClient()
+        {
+            this.pipeClient.Close();
+        }
+
+        /// <summary>
+        /// Checks if client has an active connection with the pipe
+        /// </summary>
+        /// <returns>True if there is an active connection, false if not</returns>
+        public Boolean IsClientConnected()
+        {
+            return this.isConnectedToServer;
+        }
+
+        /// <summary>
+        /// Marks the client as connected to the pipe server
+        /// </summary>
+        private void WaitForConnection()
+        {
+            this.isConnectedToServer = true;
+        }
+
+        /// <summary>
+        /// Blocks until a single byte is read from the pipe server
+        /// </summary>
+        /// <returns>The byte read, or 0 if not connected.</returns>
+        public byte IrqCharGet()
+        {
+            if (this.isConnectedToServer)
+            {
+                Byte[] buffer = new Byte[1];
+                do
+                {
+                    // Repeats until exactly one byte is read.
+                    if (this.pipeClient.Read(buffer, 0, 1) == 1)
+                    {
+                        return buffer[0];
+                    }
+                } while (true);
+            }
+            // 0 is also a valid byte, so a 0 result alone does not show whether the client was
+            // connected.
+            return 0;
+        }
+
+        /// <summary>
+        /// Sends the specified character to the server
+        /// </summary>
+        /// <param name="character">Byte to send</param>
+        /// <returns>The sent byte, or 0 if not connected.</returns>
+        public byte CharSend(byte character)
+        {
+            if (this.isConnectedToServer)
+            {
+                // Since Write takes a byte array as an argument we need to create one
+                Byte[] buffer = new Byte[1];
+                buffer[0] = character;
+                this.pipeClient.Write(buffer, 0, 1);
+                // Echoes the byte that was written.
+                return buffer[0];
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Blocks until a single byte is read from the pipe server
+        /// </summary>
+        /// <returns>The byte read, or 0 if not connected.</returns>
+        public byte CharGet()
+        {
+            if (this.isConnectedToServer)
+            {
+                Byte[] buffer = new Byte[1];
+                do
+                {
+                    // Repeats until exactly one byte is read.
+                    if (this.pipeClient.Read(buffer, 0, 1) == 1)
+                    {
+                        return buffer[0];
+                    }
+                } while (true);
+            }
+            return 0;
+        }
+    }
+}
