@@ -322,7 +322,7 @@ namespace LanvoTro
 
                 // At most one package is taken per event; any further queued packages wait for a
                 // later event.
-                if (ippConnection.ArePackagesAvailable && ippConnection.ReceivePackage(out package) == IppConnection.ReceiveResult.Success)
+                if (ippConnection.ArePackagesAvailable && ippConnection.ReceivePackage(out package) == IppConnection.ReceiveResult.Ok)
                 {
                     _data += IppPackageHelper.ConvertByteListToText(package.GetContent());
                     // A carriage return ends each package so the display shows one line per

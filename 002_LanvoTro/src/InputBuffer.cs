@@ -371,6 +371,8 @@ namespace LanvoTro
                 this._buffer.Add(new ByteContainer(bytes[i], (ByteType)BitConverter.ToInt32(typedata, (i*4))));
             }
             typedata = br.ReadBytes(lines*4);
+            // The stored line starts already begin with 0, so the one left by Clear goes.
+            this._lineIndexes.Clear();
             for (int i = 0; i < lines; i++)
             {
                 // Line starts are taken from the file as stored, not recomputed from the bytes.

@@ -1,5 +1,6 @@
 using System;
 using System.IO.Pipes;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace LanvoTro
@@ -18,10 +19,12 @@ namespace LanvoTro
             this.pipeClient = new NamedPipeClientStream(
                     ".", "NamedPipeServer_WinPowerPV",
                     PipeDirection.InOut);
-            // Byte mode ignores message boundaries, so each Read takes whatever bytes are
-            // available.
-            pipeClient.ReadMode = PipeTransmissionMode.Byte;
             this.isConnectedToServer = false;
+            // Connects in the background when the server is there; until then every call
+            // returns 0.
+            Thread connectThread = new Thread(WaitForConnection);
+            connectThread.IsBackground = true;
+            connectThread.Start();
         }
 
         /// <summary>
@@ -43,10 +46,14 @@ namespace LanvoTro
         }
 
         /// <summary>
-        /// Marks the client as connected to the pipe server
+        /// Waits until the pipe server is there, connects and marks the client as connected
         /// </summary>
         private void WaitForConnection()
         {
+            this.pipeClient.Connect();
+            // Byte mode ignores message boundaries, so each Read takes whatever bytes are
+            // available. It can only be set on a connected pipe.
+            pipeClient.ReadMode = PipeTransmissionMode.Byte;
             this.isConnectedToServer = true;
         }
 

@@ -297,7 +297,8 @@ namespace LanvoTro
         }
         public void DisplayNewData()
         {
-
+            // Draws the window that starts at _indexFirstLine, one line per byte.
+            DisplayBytes(_indexFirstLine, VisibleLines);
         }
         public IAsyncResult BeginInvokeDisplayNewData()
         {
@@ -569,11 +570,11 @@ namespace LanvoTro
             // Moving the caret past the end leaves an empty selection, so SelectedRtf holds little
             // more than the header and the font table.
             _rtb.SelectionStart = int.MaxValue;
-            // The RTF of an empty selection is cut at its first closing brace to keep only the
-            // document header, then a colour table is appended; \cf1 to \cf4 in the worker index
+            // The RTF of an empty selection is kept up to the "}}" that closes the font table, so
+            // its braces close, then a colour table is appended; \cf1 to \cf4 in the worker index
             // these four entries in order, since index 0 is the automatic colour.
-            _rtfEmpty = Regex.Split(_rtb.SelectedRtf, @"}")[0]
-                + @"{\colortbl ;\red0\green0\blue0;\red0\green0\blue255;\red0\green128\blue0;\red255\green0\blue0;}";
+            _rtfEmpty = Regex.Split(_rtb.SelectedRtf, @"}}")[0]
+                + @"}}{\colortbl ;\red0\green0\blue0;\red0\green0\blue255;\red0\green128\blue0;\red255\green0\blue0;}";
         }
 
         public void ConfigureFromSettings()

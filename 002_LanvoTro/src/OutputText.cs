@@ -545,13 +545,13 @@ namespace LanvoTro
 
         private void GetRtfHeader()
         {
-            // Moving the caret to the end makes SelectedRtf the RTF of an empty selection. Only
-            // the part before its first '}' is kept as header.
+            // Moving the caret to the end makes SelectedRtf the RTF of an empty selection. The
+            // header is kept up to the "}}" that closes the font table, so its braces close.
             _rtb.SelectionStart = Int32.MaxValue;
-            string[] tokens = System.Text.RegularExpressions.Regex.Split(_rtb.SelectedRtf, @"}");
+            string[] tokens = System.Text.RegularExpressions.Regex.Split(_rtb.SelectedRtf, @"}}");
             // Table entries 1 to 4 are black, blue, green and red, matching the \cf codes in
             // bw_DoWork.
-            _rtfEmpty = tokens[0] + "{\\colortbl ;\\red0\\green0\\blue0;\\red0\\green0\\blue255;\\red0\\green128\\blue0;\\red255\\green0\\blue0;}";
+            _rtfEmpty = tokens[0] + "}}{\\colortbl ;\\red0\\green0\\blue0;\\red0\\green0\\blue255;\\red0\\green128\\blue0;\\red255\\green0\\blue0;}";
         }
 
         public void GoToBottom()
