@@ -35,6 +35,9 @@ namespace LanvoTro
             _outputChart = new OutputChart(chart, _buffer, rtbChartStatus);
             _disableSmoothScroll = new DisableSmoothScroll(rtbText.Handle);
             rtbCommands.Font = Settings.Default.Commands_Font;
+            // Mono's rich text box gains a line end when a font is applied to its text; redrawing
+            // from the buffer keeps one character per byte.
+            _outputText.Refresh();
 
             _comm.SetPortNameValues(comboBox_Port);
             _comm.SetParityValues(comboBox_Parity);
@@ -423,6 +426,7 @@ namespace LanvoTro
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     _outputText.ConfigureFromSettings();
+                    _outputText.Refresh();
                     _outputHex.ConfigureFromSettings();
                     _outputChart.ConfigureFromSettings();
                     rtbCommands.Font = Settings.Default.Commands_Font;

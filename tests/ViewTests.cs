@@ -1,0 +1,73 @@
+using System.Drawing;
+using System.IO.Pipes;
+using System.Windows.Forms;
+using LanvoTro;
+using Xunit;
+
+namespace Tests
+{
+    public class ViewTests
+    {
+        [Fact]
+        public void L9_HexViewShowsTheBufferAfterRefresh()
+        {
+            RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
+            using (Ui.Show(rtb))
+            {
+                InputBuffer buffer = new InputBuffer();
+                buffer.AddString("A\r", ByteType.Received);
+                OutputHex hex = new OutputHex(rtb, buffer);
+
+                hex.Refresh();
+
+                Ui.WaitFor(() => rtb.Lines.Length == 2);
+                Assert.Equal("41 065 A", rtb.Lines[0].Trim());
+                Assert.Equal("0D 013 CR", rtb.Lines[1].Trim());
+            }
+        }
+
+        [Fact]
+        public void L7_TextViewShowsEachByteTypeInItsColour()
+        {
+            RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
+            RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
+            using (Ui.Show(rtb, status))
+            {
+                InputBuffer buffer = new InputBuffer();
+                OutputText text = new OutputText(rtb, buffer, status);
+                text.Refresh();
+                buffer.AddString("in\r", ByteType.Received);
+                buffer.AddString("out", ByteType.Sent);
+
+                text.DisplayNewData();
+
+                Ui.WaitFor(() => rtb.Text.Contains("out"));
+                Assert.Equal("in\nout", rtb.Text);
+                rtb.Select(0, 2);
+                Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
+                rtb.Select(3, 3);
+                Assert.Equal(Color.Green.ToArgb(), rtb.SelectionColor.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void L17_NamedPipeClientExchangesBytesWithThePipeServer()
+        {
+            NamedPipeClient client = new NamedPipeClient();
+            Assert.Equal(0, client.CharSend(5));
+
+            using (NamedPipeServerStream server = new NamedPipeServerStream("NamedPipeServer_WinPowerPV", PipeDirection.InOut))
+            {
+                server.WaitForConnection();
+                Ui.WaitFor(client.IsClientConnected);
+
+                Assert.Equal(7, client.CharSend(7));
+                Assert.Equal(7, server.ReadByte());
+                server.WriteByte(9);
+                server.WriteByte(10);
+                Assert.Equal(9, client.CharGet());
+                Assert.Equal(10, client.IrqCharGet());
+            }
+        }
+    }
+}
