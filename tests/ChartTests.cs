@@ -1,0 +1,67 @@
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using LanvoTro;
+using Xunit;
+
+namespace Tests
+{
+    public class ChartTests
+    {
+        private static int PixelOfX(Chart chart, double x)
+        {
+            for (int pixel = 0; pixel < chart.Width; pixel++)
+            {
+                try
+                {
+                    if ((int)(chart.ChartAreas[0].AxisX.PixelPositionToValue(pixel) + 0.5) == x)
+                    {
+                        return pixel;
+                    }
+                }
+                catch (System.ArgumentException)
+                {
+                }
+            }
+            return -1;
+        }
+
+        [Fact]
+        public void L10_NumericLinesBecomeSeriesAndTheViewFollowsThem()
+        {
+            Chart chart = new Chart { Dock = DockStyle.Fill };
+            chart.ChartAreas.Add(new ChartArea());
+            chart.Series.Add("Series 0");
+            RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
+            using (Ui.Show(chart, status))
+            {
+                InputBuffer buffer = new InputBuffer();
+                OutputChart output = new OutputChart(chart, buffer, status);
+                buffer.AddString("1 10\r2 20\rtext\r4 40\r", ByteType.Received);
+
+                output.DisplayNewData();
+
+                Ui.WaitFor(() => chart.Series.Count == 2 && chart.Series[1].Points.Count == 4);
+                Assert.Equal(new[] { 1.0, 2.0, 0.0, 4.0 }, chart.Series[0].Points.Select(p => p.YValues[0]));
+                Assert.Equal(new[] { false, false, true, false }, chart.Series[1].Points.Select(p => p.IsEmpty));
+                Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
+                Assert.Equal(0, axisX.Minimum);
+                Assert.Equal(3.03, axisX.Maximum, 6);
+                Assert.Equal(1 - 39 * 0.05, axisY.Minimum, 6);
+                Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
+
+                int pixel = PixelOfX(chart, 2);
+                Assert.Equal(10, output.PositionToBufferIndex(pixel));
+                output.CursorToPoint(17);
+                Assert.Equal(3, chart.ChartAreas[0].CursorX.Position);
+
+                output.ScrollWheelZoomType = ChartZoomType.X;
+                double mouseValue = axisX.PixelPositionToValue(pixel);
+                output.ZoomScrollWheel(50, pixel, chart.Height / 2);
+                Assert.Equal(3.03 / 2, axisX.Maximum - axisX.Minimum, 6);
+                Assert.Equal(mouseValue, axisX.PixelPositionToValue(pixel), 6);
+                Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
+            }
+        }
+    }
+}
