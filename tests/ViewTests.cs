@@ -37,12 +37,14 @@ namespace Tests
                 OutputText text = new OutputText(rtb, buffer, status);
                 text.Refresh();
                 buffer.AddString("in\r", ByteType.Received);
+                text.DisplayNewData();
+                Ui.WaitFor(() => rtb.Text == "in\n");
                 buffer.AddString("out", ByteType.Sent);
 
                 text.DisplayNewData();
 
                 Ui.WaitFor(() => rtb.Text.Contains("out"));
-                Assert.Equal("in\nout", rtb.Text);
+                Assert.Equal(new[] { "in", "out" }, rtb.Lines);
                 rtb.Select(0, 2);
                 Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
                 rtb.Select(3, 3);

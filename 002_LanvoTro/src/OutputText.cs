@@ -358,6 +358,14 @@ namespace LanvoTro
                     int selLen = _rtb.SelectionLength;
                     _rtb.Select(_rtb.Text.Length, 0);
                     _rtb.SelectedRtf = result.text;
+                    // Mono keeps a \par that ends the inserted RTF as "\n" in the text but not as a
+                    // line break; typing the line end again makes it one.
+                    int end = _rtb.Text.Length;
+                    if (end > 0 && _rtb.Text[end - 1] == '\n' && _rtb.GetLineFromCharIndex(end) == _rtb.GetLineFromCharIndex(end - 1))
+                    {
+                        _rtb.Select(end - 1, 1);
+                        _rtb.SelectedText = "\n";
+                    }
 
                     // A caret-only selection is not restored; the caret stays at the end of the
                     // text.
