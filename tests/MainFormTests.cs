@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
@@ -106,6 +107,113 @@ namespace Tests
             finally
             {
                 form.Close();
+            }
+        }
+
+        [Fact]
+        public void L4_EnterSendsTheCommandLineAsText()
+        {
+            MainForm form = Ui.ShowMainForm();
+            using (Peer peer = new Peer())
+            {
+                try
+                {
+                    Ui.OpenEthernet(form, peer.Port);
+                    form.rtbCommands.Text = "first\nhello";
+                    form.rtbCommands.Select(8, 0);
+
+                    Assert.True(form.ProcessShortcut(Keys.Enter | Settings.Default.LineShortcutModifier));
+
+                    Assert.Equal("hello\r", peer.Receive(6));
+                    Assert.Equal("hello\r", Text(form.Buffer, ByteType.Sent));
+                }
+                finally
+                {
+                    form.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void L5_HexLineIsSentAsBytesAndOtherTextIsRefused()
+        {
+            MainForm form = Ui.ShowMainForm();
+            using (Peer peer = new Peer())
+            {
+                try
+                {
+                    Ui.OpenEthernet(form, peer.Port);
+                    form.rtbCommands.Text = "41 zz";
+
+                    form.ProcessShortcut(Keys.Enter | Settings.Default.LineShortcutHexModifier);
+
+                    Assert.Equal("", Text(form.Buffer, ByteType.Sent));
+                    Assert.Contains("zz", Text(form.Buffer, ByteType.Error));
+
+                    form.rtbCommands.Text = "41 42 0d";
+                    form.ProcessShortcut(Keys.Enter | Settings.Default.LineShortcutHexModifier);
+
+                    Assert.Equal("AB\r", peer.Receive(3));
+                    Assert.Equal("AB\r", Text(form.Buffer, ByteType.Sent));
+                }
+                finally
+                {
+                    form.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void L6_MacroKeysSendTextOrHexByTheirFlag()
+        {
+            MainForm form = Ui.ShowMainForm();
+            using (Peer peer = new Peer())
+            {
+                try
+                {
+                    Settings.Default.Macro_2 = "m\r";
+                    Settings.Default.Macro_3 = "30 31 0D";
+                    Settings.Default.MacroHexFlags = MacroHexFlags.Macro_3;
+                    Ui.OpenEthernet(form, peer.Port);
+
+                    Assert.False(form.ProcessShortcut(Keys.F3));
+                    form.ProcessShortcut(Keys.F3 | Settings.Default.MacroModifier);
+                    form.ProcessShortcut(Keys.F4 | Settings.Default.MacroModifier);
+
+                    Assert.Equal("m\r01\r", peer.Receive(5));
+                    Assert.Equal("m\r01\r", Text(form.Buffer, ByteType.Sent));
+                }
+                finally
+                {
+                    form.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void L15_BinFileIsSentInPackets()
+        {
+            MainForm form = Ui.ShowMainForm();
+            string file = Path.GetTempFileName();
+            using (Peer peer = new Peer())
+            {
+                try
+                {
+                    File.WriteAllText(file, "ABCDE");
+                    Settings.Default.SendBin_packetSize = 2;
+                    Settings.Default.SendBin_delay_ms = 20;
+                    Ui.OpenEthernet(form, peer.Port);
+
+                    form.SendBinFile(file);
+
+                    Assert.Equal("AB\rCD\rE\r", peer.Receive(8));
+                    Assert.Equal("ABCDE", Text(form.Buffer, ByteType.Sent));
+                }
+                finally
+                {
+                    form.Close();
+                    File.Delete(file);
+                }
             }
         }
     }
