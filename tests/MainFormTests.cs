@@ -216,5 +216,99 @@ namespace Tests
                 }
             }
         }
+
+        [Fact]
+        public void L14_BufferSavedAndOpenedThroughTheMenuShowsTheSameText()
+        {
+            MainForm form = Ui.ShowMainForm();
+            string file = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".buf");
+            try
+            {
+                form.Buffer.AddString("saved\r", ByteType.Sent);
+                Ui.ChooseFile(file);
+                form.saveBufferMenuItem.PerformClick();
+                form.Buffer.Clear();
+
+                Ui.ChooseFile(file);
+                form.openBufferMenuItem.PerformClick();
+
+                Ui.WaitFor(() => form.rtbText.Text == "saved\n");
+                Assert.Equal("saved\r", Text(form.Buffer, ByteType.Sent));
+            }
+            finally
+            {
+                form.Close();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void L16_ClearEmptiesTheBufferAndTheViews()
+        {
+            MainForm form = Ui.ShowMainForm();
+            try
+            {
+                form.Buffer.AddString("1\r2\r", ByteType.Received);
+                Ui.Call(form, "DisplayNewData");
+                Ui.WaitFor(() => form.rtbText.Text.Length == 4 && form.rtbHex.Lines.Length == 4 && form.chart.Series[0].Points.Count == 2);
+
+                form.clearMenuItem.PerformClick();
+
+                Assert.Empty(form.Buffer.Buffer);
+                Assert.Equal("", form.rtbText.Text);
+                Assert.Equal("", form.rtbHex.Text);
+                Assert.Empty(form.chart.Series[0].Points);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void L12_PreferencesOkReachesTheViews()
+        {
+            MainForm form = Ui.ShowMainForm();
+            try
+            {
+                Ui.WhenShown<PreferencesDialog>(dialog =>
+                {
+                    dialog.Controls.Find("tbMaxPointsOnAdd", true)[0].Text = "77";
+                    ((Button)dialog.Controls.Find("btn_OK", true)[0]).PerformClick();
+                });
+
+                form.preferencesMenuItem.PerformClick();
+
+                Assert.Equal(77, Settings.Default.Chart_MaxPointsOnAdd);
+                Assert.Equal(77, ((OutputChart)Ui.Field(form, "_outputChart")).MaxPointsOnAddX);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void L13_MaxPointsOnAddDialogSetsTheChartAndTheSetting()
+        {
+            MainForm form = Ui.ShowMainForm();
+            try
+            {
+                Ui.WhenShown<MaxPointsOnAddDialog>(dialog =>
+                {
+                    dialog.Controls.Find("textBox1", true)[0].Text = "55";
+                    ((Button)dialog.Controls.Find("button_OK", true)[0]).PerformClick();
+                });
+
+                form.maxPointsOnAddMenuItem.PerformClick();
+
+                Assert.Equal(55, Settings.Default.Chart_MaxPointsOnAdd);
+                Assert.Equal(55, ((OutputChart)Ui.Field(form, "_outputChart")).MaxPointsOnAddX);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
     }
 }

@@ -91,5 +91,26 @@ namespace Tests
             };
             timer.Start();
         }
+
+        /// <summary>
+        /// Answers the next file dialog with the given path (Mono's dialog: the second combo box
+        /// holds the file name).
+        /// </summary>
+        public static void ChooseFile(string path)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    dialog.Controls.OfType<ComboBox>().ElementAt(1).Text = path;
+                    dialog.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                }
+            };
+            timer.Start();
+        }
     }
 }
