@@ -1,0 +1,108 @@
+using System.IO.Ports;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Elsalix.SDK.Ipp;
+using IppDevice;
+using LanvoTro;
+using Xunit;
+
+namespace Tests
+{
+    public class LinkTests
+    {
+        private static string Text(IIppPackage package)
+        {
+            return IppPackageHelper.ConvertByteListToText(package.GetContent());
+        }
+
+        [Fact]
+        public void S4_S5_PackagesSentToTheDeviceComeBack()
+        {
+            Device device = new Device(0);
+            device.Start();
+            using (EthernetIppLink link = new EthernetIppLink("localhost", device.Port))
+            using (IppConnection connection = new IppConnection(link, 2000, 2000, 3))
+            {
+                connection.Open();
+                Assert.True(connection.IsOpen);
+
+                Assert.Equal(IppConnection.SendResult.Ok, connection.SendPackage(IppPackageHelper.CreateStandardPackage("Hello")));
+
+                Assert.True(connection.IsConnected(IppPackageHelper.REMOTE_ADDRESS));
+                IIppPackage answer;
+                Assert.Equal(IppConnection.ReceiveResult.Ok, connection.ReceivePackage(out answer));
+                Assert.IsType<StandardIppPackage>(answer);
+                Assert.Equal("Hello", Text(answer));
+
+                Assert.Equal(IppConnection.SendResult.Ok, connection.SendPackage(IppPackageHelper.CreateTextualPackage("PING")));
+                Assert.Equal(IppConnection.ReceiveResult.Ok, connection.ReceivePackage(out answer));
+                Assert.IsType<TextualIppPackage>(answer);
+                Assert.Equal("PING", Text(answer));
+
+                connection.Close();
+                Assert.Equal(IppConnection.SendResult.Connection_Closed, connection.SendPackage(IppPackageHelper.CreateTextualPackage("x")));
+            }
+        }
+
+        [Fact]
+        public void S4_WithNothingListeningTheConnectionStaysClosed()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (IppConnection connection = new IppConnection(new EthernetIppLink("localhost", port), 500, 500, 3))
+            {
+                connection.Open();
+
+                Assert.False(connection.IsOpen);
+                Assert.Equal(IppConnection.SendResult.Connection_Closed, connection.SendPackage(IppPackageHelper.CreateStandardPackage("x")));
+            }
+        }
+
+        [Fact]
+        public void S6_SerialLinkWritesAndReadsOnAPseudoTerminal()
+        {
+            using (PtyPair pair = new PtyPair())
+            using (SerialPort other = new SerialPort(pair.B, 9600))
+            using (SerialIppLink link = new SerialIppLink(pair.A, 9600, false, 0))
+            {
+                other.Open();
+                link.Open();
+
+                link.Write(Encoding.ASCII.GetBytes("ping"), 0, 4);
+                Ui.WaitFor(() => other.BytesToRead == 4);
+                Assert.Equal("ping", other.ReadExisting());
+
+                other.Write("pong");
+                Ui.WaitFor(() => link.BytesToRead == 4);
+                byte[] buffer = new byte[4];
+                Assert.Equal(4, link.Read(buffer, 0, 4));
+                Assert.Equal("pong", Encoding.ASCII.GetString(buffer));
+                link.Close();
+            }
+        }
+
+        [Fact]
+        public void L2_L4_CommunicationManagerOpensASerialPortAndWritesToIt()
+        {
+            using (PtyPair pair = new PtyPair())
+            using (SerialPort other = new SerialPort(pair.B, 9600))
+            {
+                other.Open();
+                CommunicationManager comm = new CommunicationManager();
+                comm.PortName = pair.A;
+
+                Assert.Equal("", comm.OpenPort());
+                Assert.True(comm.IsOpen);
+                comm.WriteData("hello\r");
+
+                Ui.WaitFor(() => other.BytesToRead == 6);
+                Assert.Equal("hello\r", other.ReadExisting());
+                Assert.Equal("", comm.ClosePort());
+                Assert.False(comm.IsOpen);
+            }
+        }
+    }
+}
