@@ -63,5 +63,47 @@ namespace Tests
                 Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
             }
         }
+
+        [Fact]
+        public void L10_MaxPointsOnAddSelectionZoomAndPanMoveTheView()
+        {
+            Chart chart = new Chart { Dock = DockStyle.Fill };
+            chart.ChartAreas.Add(new ChartArea());
+            chart.Series.Add("Series 0");
+            using (Ui.Show(chart))
+            {
+                InputBuffer buffer = new InputBuffer();
+                OutputChart output = new OutputChart(chart, buffer);
+                output.MaxPointsOnAddX = 10;
+                for (int i = 0; i < 50; i++)
+                {
+                    buffer.AddString(i + "\r", ByteType.Received);
+                }
+
+                output.DisplayNewData();
+
+                Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
+                Ui.WaitFor(() => chart.Series[0].Points.Count == 50);
+                Assert.Equal(39, axisX.Minimum);
+
+                var cursorX = chart.ChartAreas[0].CursorX;
+                var cursorY = chart.ChartAreas[0].CursorY;
+                cursorX.SelectionStart = 41;
+                cursorX.SelectionEnd = 45;
+                cursorY.SelectionStart = 30;
+                cursorY.SelectionEnd = 10;
+                output.ZoomSelect();
+                Assert.Equal(new[] { 41.0, 45, 10, 30 }, new[] { axisX.Minimum, axisX.Maximum, axisY.Minimum, axisY.Maximum });
+                Assert.Equal(cursorX.SelectionStart, cursorX.SelectionEnd);
+
+                double shift = axisX.PixelPositionToValue(150) - axisX.PixelPositionToValue(100);
+                output.PanStart();
+                output.Pan(100, 100);
+                output.Pan(150, 100);
+                output.PanEnd();
+                Assert.Equal(41 - shift, axisX.Minimum, 6);
+                Assert.Equal(10, axisY.Minimum, 6);
+            }
+        }
     }
 }

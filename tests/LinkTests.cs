@@ -2,6 +2,7 @@ using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using Elsalix.SDK.Ipp;
 using IppDevice;
 using LanvoTro;
@@ -58,6 +59,43 @@ namespace Tests
 
                 Assert.False(connection.IsOpen);
                 Assert.Equal(IppConnection.SendResult.Connection_Closed, connection.SendPackage(IppPackageHelper.CreateStandardPackage("x")));
+            }
+        }
+
+        [Fact]
+        public async Task S4_UnacknowledgedPackageIsRetriedWithItsIdThenTimesOut()
+        {
+            using (Peer peer = new Peer())
+            using (IppConnection connection = new IppConnection(new EthernetIppLink("localhost", peer.Port), 300, 300, 2))
+            {
+                connection.Open();
+                Task<IppConnection.SendResult> sending = Task.Run(() => connection.SendPackage(IppPackageHelper.CreateStandardPackage("x")));
+
+                Assert.Equal("~CPG--NA{SYN}^", peer.Receive(14));
+                peer.Send("~CGP--NA{SYN-ACK}^");
+                string frame = Encoding.ASCII.GetString(IppPackageHelper.CreateStandardPackage("x").Serialize());
+
+                Assert.Equal("~CPG--NA{ACK}^" + frame + frame, peer.Receive(14 + 2 * frame.Length));
+                Assert.Equal(IppConnection.SendResult.Timeout, await sending);
+                Assert.False(connection.IsConnected(IppPackageHelper.REMOTE_ADDRESS));
+            }
+        }
+
+        [Fact]
+        public void S4_TextLinesAreReceivedOnceEachWhateverTheirLineEnds()
+        {
+            using (Peer peer = new Peer())
+            using (IppConnection connection = new IppConnection(new EthernetIppLink("localhost", peer.Port), 300, 300, 2))
+            {
+                connection.Open();
+                peer.Send("OK\r\nNEXT\r");
+
+                IIppPackage answer;
+                Assert.Equal(IppConnection.ReceiveResult.Ok, connection.ReceivePackage(out answer));
+                Assert.Equal("OK", Text(answer));
+                Assert.Equal(IppConnection.ReceiveResult.Ok, connection.ReceivePackage(out answer));
+                Assert.Equal("NEXT", Text(answer));
+                Assert.Equal(IppConnection.ReceiveResult.Timeout, connection.ReceivePackage(out answer));
             }
         }
 

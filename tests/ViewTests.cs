@@ -27,6 +27,31 @@ namespace Tests
         }
 
         [Fact]
+        public void L9_HexWindowFollowsHighlightAndWheelWithinTheBuffer()
+        {
+            RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
+            using (Ui.Show(rtb))
+            {
+                InputBuffer buffer = new InputBuffer();
+                for (int i = 0; i < 100; i++)
+                {
+                    buffer.AddByte(new ByteContainer((byte)i, ByteType.Received));
+                }
+                OutputHex hex = new OutputHex(rtb, buffer);
+                int lines = hex.VisibleLines;
+
+                hex.HighlightByte(95);
+                Ui.WaitFor(() => rtb.Lines.Length == lines && rtb.Lines[0].StartsWith((100 - lines).ToString("X2")));
+                Assert.Equal(95, hex.PositionToBufferIndex(1, rtb.GetPositionFromCharIndex(rtb.GetFirstCharIndexFromLine(95 - (100 - lines))).Y + 1));
+
+                hex.ScrollWheel(1, 3);
+                Ui.WaitFor(() => rtb.Lines[0].StartsWith((97 - lines).ToString("X2")));
+                hex.ScrollWheel(-10, 3);
+                Ui.WaitFor(() => rtb.Lines[0].StartsWith((100 - lines).ToString("X2")));
+            }
+        }
+
+        [Fact]
         public void L7_TextViewShowsEachByteTypeInItsColour()
         {
             RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
