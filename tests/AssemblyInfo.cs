@@ -1,4 +1,4 @@
 using Xunit;
 
-// The window tests share one display and the settings; they run one at a time.
+// The window tests share one display, one thread and the settings; they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

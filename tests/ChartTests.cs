@@ -29,81 +29,87 @@ namespace Tests
         [Fact]
         public void L10_NumericLinesBecomeSeriesAndTheViewFollowsThem()
         {
-            Chart chart = new Chart { Dock = DockStyle.Fill };
-            chart.ChartAreas.Add(new ChartArea());
-            chart.Series.Add("Series 0");
-            RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
-            using (Ui.Show(chart, status))
+            Ui.Run(() =>
             {
-                InputBuffer buffer = new InputBuffer();
-                OutputChart output = new OutputChart(chart, buffer, status);
-                buffer.AddString("1 10\r2 20\rtext\r4 40\r", ByteType.Received);
+                Chart chart = new Chart { Dock = DockStyle.Fill };
+                chart.ChartAreas.Add(new ChartArea());
+                chart.Series.Add("Series 0");
+                RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
+                using (Ui.Show(chart, status))
+                {
+                    InputBuffer buffer = new InputBuffer();
+                    OutputChart output = new OutputChart(chart, buffer, status);
+                    buffer.AddString("1 10\r2 20\rtext\r4 40\r", ByteType.Received);
 
-                output.DisplayNewData();
+                    output.DisplayNewData();
 
-                Ui.WaitFor(() => chart.Series.Count == 2 && chart.Series[1].Points.Count == 4);
-                Assert.Equal(new[] { 1.0, 2.0, 0.0, 4.0 }, chart.Series[0].Points.Select(p => p.YValues[0]));
-                Assert.Equal(new[] { false, false, true, false }, chart.Series[1].Points.Select(p => p.IsEmpty));
-                Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
-                Assert.Equal(0, axisX.Minimum);
-                Assert.Equal(3.03, axisX.Maximum, 6);
-                Assert.Equal(1 - 39 * 0.05, axisY.Minimum, 6);
-                Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
+                    Ui.WaitFor(() => chart.Series.Count == 2 && chart.Series[1].Points.Count == 4);
+                    Assert.Equal(new[] { 1.0, 2.0, 0.0, 4.0 }, chart.Series[0].Points.Select(p => p.YValues[0]));
+                    Assert.Equal(new[] { false, false, true, false }, chart.Series[1].Points.Select(p => p.IsEmpty));
+                    Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
+                    Assert.Equal(0, axisX.Minimum);
+                    Assert.Equal(3.03, axisX.Maximum, 6);
+                    Assert.Equal(1 - 39 * 0.05, axisY.Minimum, 6);
+                    Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
 
-                int pixel = PixelOfX(chart, 2);
-                Assert.Equal(10, output.PositionToBufferIndex(pixel));
-                output.CursorToPoint(17);
-                Assert.Equal(3, chart.ChartAreas[0].CursorX.Position);
+                    int pixel = PixelOfX(chart, 2);
+                    Assert.Equal(10, output.PositionToBufferIndex(pixel));
+                    output.CursorToPoint(17);
+                    Assert.Equal(3, chart.ChartAreas[0].CursorX.Position);
 
-                output.ScrollWheelZoomType = ChartZoomType.X;
-                double mouseValue = axisX.PixelPositionToValue(pixel);
-                output.ZoomScrollWheel(50, pixel, chart.Height / 2);
-                Assert.Equal(3.03 / 2, axisX.Maximum - axisX.Minimum, 6);
-                Assert.Equal(mouseValue, axisX.PixelPositionToValue(pixel), 6);
-                Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
-            }
+                    output.ScrollWheelZoomType = ChartZoomType.X;
+                    double mouseValue = axisX.PixelPositionToValue(pixel);
+                    output.ZoomScrollWheel(50, pixel, chart.Height / 2);
+                    Assert.Equal(3.03 / 2, axisX.Maximum - axisX.Minimum, 6);
+                    Assert.Equal(mouseValue, axisX.PixelPositionToValue(pixel), 6);
+                    Assert.Equal(40 + 39 * 0.05, axisY.Maximum, 6);
+                }
+            });
         }
 
         [Fact]
         public void L10_MaxPointsOnAddSelectionZoomAndPanMoveTheView()
         {
-            Chart chart = new Chart { Dock = DockStyle.Fill };
-            chart.ChartAreas.Add(new ChartArea());
-            chart.Series.Add("Series 0");
-            using (Ui.Show(chart))
+            Ui.Run(() =>
             {
-                InputBuffer buffer = new InputBuffer();
-                OutputChart output = new OutputChart(chart, buffer);
-                output.MaxPointsOnAddX = 10;
-                for (int i = 0; i < 50; i++)
+                Chart chart = new Chart { Dock = DockStyle.Fill };
+                chart.ChartAreas.Add(new ChartArea());
+                chart.Series.Add("Series 0");
+                using (Ui.Show(chart))
                 {
-                    buffer.AddString(i + "\r", ByteType.Received);
+                    InputBuffer buffer = new InputBuffer();
+                    OutputChart output = new OutputChart(chart, buffer);
+                    output.MaxPointsOnAddX = 10;
+                    for (int i = 0; i < 50; i++)
+                    {
+                        buffer.AddString(i + "\r", ByteType.Received);
+                    }
+
+                    output.DisplayNewData();
+
+                    Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
+                    Ui.WaitFor(() => chart.Series[0].Points.Count == 50);
+                    Assert.Equal(39, axisX.Minimum);
+
+                    var cursorX = chart.ChartAreas[0].CursorX;
+                    var cursorY = chart.ChartAreas[0].CursorY;
+                    cursorX.SelectionStart = 41;
+                    cursorX.SelectionEnd = 45;
+                    cursorY.SelectionStart = 30;
+                    cursorY.SelectionEnd = 10;
+                    output.ZoomSelect();
+                    Assert.Equal(new[] { 41.0, 45, 10, 30 }, new[] { axisX.Minimum, axisX.Maximum, axisY.Minimum, axisY.Maximum });
+                    Assert.Equal(cursorX.SelectionStart, cursorX.SelectionEnd);
+
+                    double shift = axisX.PixelPositionToValue(150) - axisX.PixelPositionToValue(100);
+                    output.PanStart();
+                    output.Pan(100, 100);
+                    output.Pan(150, 100);
+                    output.PanEnd();
+                    Assert.Equal(41 - shift, axisX.Minimum, 6);
+                    Assert.Equal(10, axisY.Minimum, 6);
                 }
-
-                output.DisplayNewData();
-
-                Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
-                Ui.WaitFor(() => chart.Series[0].Points.Count == 50);
-                Assert.Equal(39, axisX.Minimum);
-
-                var cursorX = chart.ChartAreas[0].CursorX;
-                var cursorY = chart.ChartAreas[0].CursorY;
-                cursorX.SelectionStart = 41;
-                cursorX.SelectionEnd = 45;
-                cursorY.SelectionStart = 30;
-                cursorY.SelectionEnd = 10;
-                output.ZoomSelect();
-                Assert.Equal(new[] { 41.0, 45, 10, 30 }, new[] { axisX.Minimum, axisX.Maximum, axisY.Minimum, axisY.Maximum });
-                Assert.Equal(cursorX.SelectionStart, cursorX.SelectionEnd);
-
-                double shift = axisX.PixelPositionToValue(150) - axisX.PixelPositionToValue(100);
-                output.PanStart();
-                output.Pan(100, 100);
-                output.Pan(150, 100);
-                output.PanEnd();
-                Assert.Equal(41 - shift, axisX.Minimum, 6);
-                Assert.Equal(10, axisY.Minimum, 6);
-            }
+            });
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using LanvoTro;
@@ -11,10 +13,55 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs the window tests' background workers through the test thread's message loop.
+    /// Runs the window tests on one thread of their own, whose message loop also completes the
+    /// views' background workers.
     /// </summary>
     static class Ui
     {
+        private static readonly BlockingCollection<Action> Tests = new BlockingCollection<Action>();
+
+        static Ui()
+        {
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action test in Tests.GetConsumingEnumerable())
+                {
+                    test();
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        public static void Run(Action test)
+        {
+            ExceptionDispatchInfo error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                Tests.Add(() =>
+                {
+                    try
+                    {
+                        test();
+                    }
+                    catch (Exception e)
+                    {
+                        error = ExceptionDispatchInfo.Capture(e);
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                });
+                done.Wait();
+            }
+            if (error != null)
+            {
+                error.Throw();
+            }
+        }
+
         public static void UseMessageLoop()
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());

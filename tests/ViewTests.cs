@@ -11,70 +11,79 @@ namespace Tests
         [Fact]
         public void L9_HexViewShowsTheBufferAfterRefresh()
         {
-            RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
-            using (Ui.Show(rtb))
+            Ui.Run(() =>
             {
-                InputBuffer buffer = new InputBuffer();
-                buffer.AddString("A\r", ByteType.Received);
-                OutputHex hex = new OutputHex(rtb, buffer);
+                RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
+                using (Ui.Show(rtb))
+                {
+                    InputBuffer buffer = new InputBuffer();
+                    buffer.AddString("A\r", ByteType.Received);
+                    OutputHex hex = new OutputHex(rtb, buffer);
 
-                hex.Refresh();
+                    hex.Refresh();
 
-                Ui.WaitFor(() => rtb.Lines.Length == 2);
-                Assert.Equal("41 065 A", rtb.Lines[0].Trim());
-                Assert.Equal("0D 013 CR", rtb.Lines[1].Trim());
-            }
+                    Ui.WaitFor(() => rtb.Lines.Length == 2);
+                    Assert.Equal("41 065 A", rtb.Lines[0].Trim());
+                    Assert.Equal("0D 013 CR", rtb.Lines[1].Trim());
+                }
+            });
         }
 
         [Fact]
         public void L9_HexWindowFollowsHighlightAndWheelWithinTheBuffer()
         {
-            RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
-            using (Ui.Show(rtb))
+            Ui.Run(() =>
             {
-                InputBuffer buffer = new InputBuffer();
-                for (int i = 0; i < 100; i++)
+                RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
+                using (Ui.Show(rtb))
                 {
-                    buffer.AddByte(new ByteContainer((byte)i, ByteType.Received));
+                    InputBuffer buffer = new InputBuffer();
+                    for (int i = 0; i < 100; i++)
+                    {
+                        buffer.AddByte(new ByteContainer((byte)i, ByteType.Received));
+                    }
+                    OutputHex hex = new OutputHex(rtb, buffer);
+                    int lines = hex.VisibleLines;
+
+                    hex.HighlightByte(95);
+                    Ui.WaitFor(() => rtb.Lines.Length == lines && rtb.Lines[0].StartsWith((100 - lines).ToString("X2")));
+                    Assert.Equal(95, hex.PositionToBufferIndex(1, rtb.GetPositionFromCharIndex(rtb.GetFirstCharIndexFromLine(95 - (100 - lines))).Y + 1));
+
+                    hex.ScrollWheel(1, 3);
+                    Ui.WaitFor(() => rtb.Lines[0].StartsWith((97 - lines).ToString("X2")));
+                    hex.ScrollWheel(-10, 3);
+                    Ui.WaitFor(() => rtb.Lines[0].StartsWith((100 - lines).ToString("X2")));
                 }
-                OutputHex hex = new OutputHex(rtb, buffer);
-                int lines = hex.VisibleLines;
-
-                hex.HighlightByte(95);
-                Ui.WaitFor(() => rtb.Lines.Length == lines && rtb.Lines[0].StartsWith((100 - lines).ToString("X2")));
-                Assert.Equal(95, hex.PositionToBufferIndex(1, rtb.GetPositionFromCharIndex(rtb.GetFirstCharIndexFromLine(95 - (100 - lines))).Y + 1));
-
-                hex.ScrollWheel(1, 3);
-                Ui.WaitFor(() => rtb.Lines[0].StartsWith((97 - lines).ToString("X2")));
-                hex.ScrollWheel(-10, 3);
-                Ui.WaitFor(() => rtb.Lines[0].StartsWith((100 - lines).ToString("X2")));
-            }
+            });
         }
 
         [Fact]
         public void L7_TextViewShowsEachByteTypeInItsColour()
         {
-            RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
-            RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
-            using (Ui.Show(rtb, status))
+            Ui.Run(() =>
             {
-                InputBuffer buffer = new InputBuffer();
-                OutputText text = new OutputText(rtb, buffer, status);
-                text.Refresh();
-                buffer.AddString("in\r", ByteType.Received);
-                text.DisplayNewData();
-                Ui.WaitFor(() => rtb.Text == "in\n");
-                buffer.AddString("out", ByteType.Sent);
+                RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill };
+                RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
+                using (Ui.Show(rtb, status))
+                {
+                    InputBuffer buffer = new InputBuffer();
+                    OutputText text = new OutputText(rtb, buffer, status);
+                    text.Refresh();
+                    buffer.AddString("in\r", ByteType.Received);
+                    text.DisplayNewData();
+                    Ui.WaitFor(() => rtb.Text == "in\n");
+                    buffer.AddString("out", ByteType.Sent);
 
-                text.DisplayNewData();
+                    text.DisplayNewData();
 
-                Ui.WaitFor(() => rtb.Text.Contains("out"));
-                Assert.Equal(new[] { "in", "out" }, rtb.Lines);
-                rtb.Select(0, 2);
-                Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
-                rtb.Select(3, 3);
-                Assert.Equal(Color.Green.ToArgb(), rtb.SelectionColor.ToArgb());
-            }
+                    Ui.WaitFor(() => rtb.Text.Contains("out"));
+                    Assert.Equal(new[] { "in", "out" }, rtb.Lines);
+                    rtb.Select(0, 2);
+                    Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
+                    rtb.Select(3, 3);
+                    Assert.Equal(Color.Green.ToArgb(), rtb.SelectionColor.ToArgb());
+                }
+            });
         }
 
         [Fact]
