@@ -93,7 +93,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             {
                 _selecting = true;
                 _selectionStartPoint = e.Location;
-                Select(ChartAreas[0], e.Location);
+                SetSelection(ChartAreas[0], e.Location);
             }
             base.OnMouseDown(e);
         }
@@ -102,7 +102,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         {
             if (_selecting)
             {
-                Select(ChartAreas[0], e.Location);
+                SetSelection(ChartAreas[0], e.Location);
             }
             base.OnMouseMove(e);
         }
@@ -131,7 +131,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         /// Sets the selection of each selection-enabled cursor from the drag's start to the point,
         /// which is held inside the plot.
         /// </summary>
-        private void Select(ChartArea area, Point point)
+        private void SetSelection(ChartArea area, Point point)
         {
             RectangleF plot = PlotRectangle(area);
             float x = Math.Max(plot.Left, Math.Min(plot.Right, point.X));
