@@ -512,15 +512,15 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class Series
     {
+        /// <summary>
+        /// Nothing reads the name, so it is not kept.
+        /// </summary>
         public Series(string name)
         {
-            Name = name;
             Points = new DataPointCollection();
             EmptyPointStyle = new PointStyle();
             BorderWidth = 1;
         }
-
-        public string Name { get; set; }
 
         public DataPointCollection Points { get; private set; }
 
