@@ -259,6 +259,12 @@ namespace System.Windows.Forms.DataVisualization.Charting
             return series;
         }
 
+        protected override void InsertItem(int index, Series item)
+        {
+            item.Points.Chart = _chart;
+            base.InsertItem(index, item);
+        }
+
         /// <summary>
         /// Holds drawing back until the matching ResumeUpdates.
         /// </summary>
@@ -567,10 +573,32 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     /// <summary>
     /// The points of a series. The Find methods skip empty points; valueName "X" means the X value,
-    /// any other name the first Y value.
+    /// any other name the first Y value. Adding or clearing points draws the chart again.
     /// </summary>
     public class DataPointCollection : Collection<DataPoint>
     {
+        internal Chart Chart { get; set; }
+
+        protected override void InsertItem(int index, DataPoint item)
+        {
+            base.InsertItem(index, item);
+            Changed();
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            Changed();
+        }
+
+        private void Changed()
+        {
+            if (Chart != null)
+            {
+                Chart.Changed();
+            }
+        }
+
         public DataPoint FindMinByValue()
         {
             return FindMinByValue("Y");
