@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -16,12 +17,34 @@ namespace Tests
             return new string(buffer.Buffer.Where(b => b.Type == type).Select(b => (char)b.Byte).ToArray());
         }
 
+        /// <summary>
+        /// The tests' saved settings, kept in a folder of the company's named after the test assembly.
+        /// </summary>
+        private static string[] UserConfigs()
+        {
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            return !Directory.Exists(folder) ? new string[0] : Directory.GetDirectories(folder)
+                .SelectMany(company => Directory.GetDirectories(company, "Tests*"))
+                .SelectMany(f => Directory.GetFiles(f, "user.config", SearchOption.AllDirectories)).ToArray();
+        }
+
+        /// <summary>
+        /// Starts as a first start does, with no user.config, and checks that closing saves one.
+        /// </summary>
         [Fact]
         public void L1_WindowStartsWithPortsAndSettings()
         {
             Ui.Run(() =>
             {
-                MainForm form = Ui.ShowMainForm();
+                foreach (string file in UserConfigs())
+                {
+                    File.Delete(file);
+                }
+                Settings.Default.PropertyValues.Clear();
+                Ui.UseMessageLoop();
+                MainForm form = new MainForm();
+                form.Show();
+                Application.DoEvents();
                 try
                 {
                     Assert.Equal("Ethernet", form.comboBox_Port.Items[form.comboBox_Port.Items.Count - 1]);
@@ -35,6 +58,7 @@ namespace Tests
                 {
                     form.Close();
                 }
+                Assert.NotEmpty(UserConfigs());
             });
         }
 

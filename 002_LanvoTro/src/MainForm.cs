@@ -35,6 +35,10 @@ namespace LanvoTro
             _outputChart = new OutputChart(chart, _buffer, rtbChartStatus);
             _disableSmoothScroll = new DisableSmoothScroll(rtbText.Handle);
             rtbCommands.Font = Settings.Default.Commands_Font;
+            // Mono's settings provider gives a setting that user.config does not hold its value only
+            // when it is first read, and Save then throws in Mono's KeysConverter for an unread Keys
+            // setting: reading the three here lets a first start save.
+            Keys modifiers = Settings.Default.LineShortcutModifier | Settings.Default.LineShortcutHexModifier | Settings.Default.MacroModifier;
             // Mono's rich text box gains a line end when a font is applied to its text; redrawing
             // from the buffer keeps one character per byte.
             _outputText.Refresh();
