@@ -41,10 +41,7 @@ namespace Tests
                     File.Delete(file);
                 }
                 Settings.Default.PropertyValues.Clear();
-                Ui.UseMessageLoop();
-                MainForm form = new MainForm();
-                form.Show();
-                Application.DoEvents();
+                MainForm form = Ui.StartMainForm();
                 try
                 {
                     Assert.Equal("Ethernet", form.comboBox_Port.Items[form.comboBox_Port.Items.Count - 1]);

@@ -93,8 +93,16 @@ namespace Tests
         /// </summary>
         public static MainForm ShowMainForm()
         {
-            UseMessageLoop();
             Settings.Default.Reset();
+            return StartMainForm();
+        }
+
+        /// <summary>
+        /// The main window as the program starts it, from the settings as they stand.
+        /// </summary>
+        public static MainForm StartMainForm()
+        {
+            UseMessageLoop();
             MainForm form = new MainForm();
             form.Show();
             Application.DoEvents();
