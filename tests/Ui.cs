@@ -89,15 +89,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// The main window as the program starts it, from the default settings.
-        /// </summary>
-        public static MainForm ShowMainForm()
-        {
-            Settings.Default.Reset();
-            return StartMainForm();
-        }
-
-        /// <summary>
         /// The main window as the program starts it, from the settings as they stand.
         /// </summary>
         public static MainForm StartMainForm()
@@ -107,6 +98,27 @@ namespace Tests
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        /// <summary>
+        /// Runs a test on the main window started from the default settings, and closes the
+        /// window after it.
+        /// </summary>
+        public static void RunMainForm(Action<MainForm> test)
+        {
+            Run(() =>
+            {
+                Settings.Default.Reset();
+                MainForm form = StartMainForm();
+                try
+                {
+                    test(form);
+                }
+                finally
+                {
+                    form.Close();
+                }
+            });
         }
 
         public static void OpenEthernet(MainForm form, int port)
