@@ -15,14 +15,14 @@ namespace Tests
         [Fact]
         public void S1_StandardPackageReadBackIsValidWithEscapedUtf8Content()
         {
-            byte[] frame = IppPackageHelper.CreateStandardPackage("Hi~#").Serialize();
+            byte[] frame = IppPackageHelper.CreateStandardPackage("Hi~#{}").Serialize();
 
             string text = Ascii(frame);
-            Assert.StartsWith("~SPG--0A{Hi#7E#23}!", text);
+            Assert.StartsWith("~SPG--0A{Hi#7E#23#7B#7D}!", text);
             Assert.EndsWith("^", text);
             StandardIppPackage read = new StandardIppPackage(frame);
             Assert.Equal(BaseIppPackage.CrcStatusType.Valid, read.CrcStatus);
-            Assert.Equal("Hi~#", IppPackageHelper.ConvertByteListToText(read.GetContent()));
+            Assert.Equal("Hi~#{}", IppPackageHelper.ConvertByteListToText(read.GetContent()));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Elsalix.SDK.Ipp;
 using IppDevice;
@@ -97,6 +98,48 @@ namespace Tests
                 Assert.Equal("NEXT", Text(answer));
                 Assert.Equal(IppConnection.ReceiveResult.Timeout, connection.ReceivePackage(out answer));
             }
+        }
+
+        [Fact]
+        public void S4_APackageEventSubscriberCanCloseTheConnection()
+        {
+            using (Peer peer = new Peer())
+            {
+                IppConnection connection = new IppConnection(new EthernetIppLink("localhost", peer.Port), 300, 300, 2);
+                ManualResetEvent closed = new ManualResetEvent(false);
+                connection.NewIppPackage += (sender, e) => { connection.Close(); closed.Set(); };
+                connection.Open();
+                peer.Send("OK\r");
+
+                Assert.True(closed.WaitOne(5000));
+                Assert.False(connection.IsOpen);
+                connection.Dispose();
+            }
+        }
+
+        [Fact]
+        public void S5_AfterThePeerClosesTheLinkConnectsAgainOnceTheHostListens()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            using (EthernetIppLink link = new EthernetIppLink("localhost", port))
+            {
+                link.Open();
+                TcpClient first = listener.AcceptTcpClient();
+                listener.Stop();
+                first.Close();
+                Thread.Sleep(500);
+
+                listener = new TcpListener(IPAddress.Loopback, port);
+                listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                listener.Start();
+                Task<TcpClient> second = listener.AcceptTcpClientAsync();
+                Assert.True(second.Wait(5000));
+                second.Result.Close();
+                link.Close();
+            }
+            listener.Stop();
         }
 
         [Fact]

@@ -66,9 +66,9 @@ namespace Elsalix.SDK.Ipp
     {
       /// <summary>
       /// These bytes are escaped as '#' plus two hex digits, so they cannot look like frame start
-      /// '~', end '^', CR or the escape '#' itself.
+      /// '~', end '^', CR, the escape '#' itself or the content braces '{' and '}'.
       /// </summary>
-      private readonly byte[] specialValues = { 0x7E, 0x5E, 0x0D, 0x23, 0xFF, 0xFE, 0xFD };
+      private readonly byte[] specialValues = { 0x7E, 0x5E, 0x0D, 0x23, 0xFF, 0xFE, 0xFD, 0x7B, 0x7D };
 
       public IList<byte> Encode(IList<byte> values)
       {

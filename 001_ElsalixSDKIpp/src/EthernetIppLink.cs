@@ -68,6 +68,13 @@ namespace Elsalix.SDK.Ipp
           // A read that throws is retried after 100 ms. Close sets IsCloseRequest and closes the
           // client so this loop exits.
           received = tcpClient.GetStream().Read(buffer, 0, buffer.Length);
+          // Read returning 0 means the peer closed. The client is closed so that the catch below
+          // replaces it.
+          if (received == 0)
+          {
+            tcpClient.Close();
+            throw new IOException("Connection closed by the peer");
+          }
         }
         catch (System.Exception)
         {
@@ -82,14 +89,20 @@ namespace Elsalix.SDK.Ipp
               break;
             }
 
+            // A host that cannot be reached is tried again on the next pass of the loop.
             if (!tcpClient.Connected)
             {
               tcpClient.Close();
-              SetupTcpClient();
+              try
+              {
+                SetupTcpClient();
+              }
+              catch (SocketException)
+              {
+              }
             }
           }
         }
-        // Read returning 0 (peer closed) is not handled as an error. The loop just reads again.
         if (received > 0)
         {
           lock (receivedDataLocker)
@@ -159,7 +172,8 @@ namespace Elsalix.SDK.Ipp
 
     /// <summary>
     /// IsCloseRequest is set before the client is closed, so the reader's catch sees it and stops.
-    /// Joining outside clientLocker avoids a deadlock with that catch block.
+    /// Joining outside clientLocker avoids a deadlock with that catch block. A Close called on the
+    /// reading thread, from a DataReceived handler, does not join itself.
     /// </summary>
     public void Close()
     {
@@ -173,7 +187,10 @@ namespace Elsalix.SDK.Ipp
         tcpClient.Close();
       }
 
-      receivingThread.Join();
+      if (receivingThread != Thread.CurrentThread)
+      {
+        receivingThread.Join();
+      }
 
       lock (clientLocker)
       {

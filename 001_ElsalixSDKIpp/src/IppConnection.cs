@@ -377,18 +377,18 @@ namespace Elsalix.SDK.Ipp
             {
                 List<IIppPackage> packages = new List<IIppPackage>();
 
-                // Stops at the first null, which means either a partial message or a frame that
-                // could not be decoded. In the second case the remaining buffered data waits until
-                // the next Add.
+                // Stops at a null that consumed nothing, which means a partial message. A frame
+                // that could not be decoded is consumed, and parsing goes on with the data after it.
                 while (dataList.Count > 0)
                 {
+                    int countBefore = dataList.Count;
                     IIppPackage package = ParsePackage();
 
                     if (package != null)
                     {
                         packages.Add(package);
                     }
-                    else
+                    else if (dataList.Count == countBefore)
                     {
                         break;
                     }
@@ -743,6 +743,11 @@ namespace Elsalix.SDK.Ipp
         private bool inReceiving;
 
         /// <summary>
+        /// Thread of the last receive pass.
+        /// </summary>
+        private Thread receivingThread;
+
+        /// <summary>
         /// Dispose of class.
         /// </summary>
         /// <param name="disposing">State.</param>
@@ -1058,6 +1063,7 @@ namespace Elsalix.SDK.Ipp
             // Close polls this flag so it does not detach the link while a receive pass is still
             // running.
             inReceiving = true;
+            receivingThread = Thread.CurrentThread;
 
             try
             {
@@ -1474,7 +1480,7 @@ namespace Elsalix.SDK.Ipp
             packageParser.Reset();
 
             // The handler is attached before the link opens, so data arriving right away is not
-            // missed. If Open fails, the handler stays attached.
+            // missed. If Open fails, the handler is detached again.
             ippLink.DataReceived += DataReceiveHandler;
             inReceiving = false;
 
@@ -1492,6 +1498,7 @@ namespace Elsalix.SDK.Ipp
             }
             catch (Exception)
             {
+                ippLink.DataReceived -= DataReceiveHandler;
                 isOpen = false;
                 return;
             }
@@ -1510,8 +1517,9 @@ namespace Elsalix.SDK.Ipp
             }
 
             // Waits for a running receive pass before detaching, so the link is not closed under
-            // the handler. The wait has no time limit.
-            while (inReceiving)
+            // the handler. The wait has no time limit. A Close called from within the receive pass
+            // (a package event subscriber) does not wait for itself.
+            while (inReceiving && receivingThread != Thread.CurrentThread)
             {
                 Thread.Sleep(10);
             }
