@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using LanvoTro;
@@ -39,14 +41,18 @@ namespace Tests
                 {
                     InputBuffer buffer = new InputBuffer();
                     OutputChart output = new OutputChart(chart, buffer, status);
-                    buffer.AddString("1 10\r2 20\rtext\r4 40\r", ByteType.Received);
+                    Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
+                    buffer.AddString("1 10\r", ByteType.Received);
+                    output.DisplayNewData();
+                    Ui.WaitFor(() => chart.Series.Count == 2);
+                    Assert.Equal(new[] { 0, 1.01 }, new[] { axisX.Minimum, axisX.Maximum });
+                    buffer.AddString("2 20\rtext\r4 40\r", ByteType.Received);
 
                     output.DisplayNewData();
 
                     Ui.WaitFor(() => chart.Series.Count == 2 && chart.Series[1].Points.Count == 4);
                     Assert.Equal(new[] { 1.0, 2.0, 0.0, 4.0 }, chart.Series[0].Points.Select(p => p.YValues[0]));
                     Assert.Equal(new[] { false, false, true, false }, chart.Series[1].Points.Select(p => p.IsEmpty));
-                    Axis axisX = chart.ChartAreas[0].AxisX, axisY = chart.ChartAreas[0].AxisY;
                     Assert.Equal(0, axisX.Minimum);
                     Assert.Equal(3.03, axisX.Maximum, 6);
                     Assert.Equal(1 - 39 * 0.05, axisY.Minimum, 6);
@@ -100,14 +106,55 @@ namespace Tests
                     output.ZoomSelect();
                     Assert.Equal(new[] { 41.0, 45, 10, 30 }, new[] { axisX.Minimum, axisX.Maximum, axisY.Minimum, axisY.Maximum });
                     Assert.Equal(cursorX.SelectionStart, cursorX.SelectionEnd);
+                    cursorX.SelectionStart = 44;
+                    cursorX.SelectionEnd = 42;
+                    cursorY.SelectionStart = 12;
+                    cursorY.SelectionEnd = 28;
+                    output.ZoomSelect();
+                    Assert.Equal(new[] { 42.0, 44, 12, 28 }, new[] { axisX.Minimum, axisX.Maximum, axisY.Minimum, axisY.Maximum });
 
                     double shift = axisX.PixelPositionToValue(150) - axisX.PixelPositionToValue(100);
                     output.PanStart();
                     output.Pan(100, 100);
                     output.Pan(150, 100);
                     output.PanEnd();
-                    Assert.Equal(41 - shift, axisX.Minimum, 6);
-                    Assert.Equal(10, axisY.Minimum, 6);
+                    Assert.Equal(42 - shift, axisX.Minimum, 6);
+                    Assert.Equal(12, axisY.Minimum, 6);
+                }
+            });
+        }
+
+        [Fact]
+        public void L16_ABufferClearedOrARefreshDuringARunLeavesTheChartInStep()
+        {
+            Ui.Run(() =>
+            {
+                Chart chart = new Chart { Dock = DockStyle.Fill };
+                chart.ChartAreas.Add(new ChartArea());
+                chart.Series.Add("Series 0");
+                using (Ui.Show(chart))
+                {
+                    InputBuffer buffer = new InputBuffer();
+                    OutputChart output = new OutputChart(chart, buffer);
+                    buffer.AddString("1\r2\r3\r", ByteType.Received);
+                    output.PauseBW();
+                    output.DisplayNewData();
+                    Thread.Sleep(300);
+                    buffer.Clear();
+                    output.ResumeBW();
+                    Assert.True(Task.Run(() => output.PauseBW()).Wait(5000));
+                    output.ResumeBW();
+
+                    buffer.AddString("1\r2\r3\r", ByteType.Received);
+                    output.DisplayNewData();
+                    Thread.Sleep(300);
+                    output.Refresh();
+                    buffer.AddString("4\r", ByteType.Received);
+                    output.DisplayNewData();
+
+                    Ui.WaitFor(() => chart.Series[0].Points.Count >= 4);
+                    Assert.Equal(new[] { 0.0, 1, 2, 3 }, chart.Series[0].Points.Select(p => p.XValue));
+                    Assert.Equal(new[] { 1.0, 2, 3, 4 }, chart.Series[0].Points.Select(p => p.YValues[0]));
                 }
             });
         }

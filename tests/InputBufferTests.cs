@@ -37,12 +37,15 @@ namespace Tests
             string file = Path.GetTempFileName();
 
             buffer.SaveFile(file);
-            InputBuffer read = new InputBuffer();
-            read.OpenFile(file);
+            foreach (bool useLines in new[] { true, false })
+            {
+                InputBuffer read = new InputBuffer(useLines);
+                read.OpenFile(file);
 
-            Assert.Equal(28 + 8 * 5 + 3 * 4 + 1, new FileInfo(file).Length);
-            Assert.Equal(buffer.Buffer, read.Buffer);
-            Assert.Equal(buffer.LineIndiexes, read.LineIndiexes);
+                Assert.Equal(28 + 8 * 5 + 3 * 4 + 1, new FileInfo(file).Length);
+                Assert.Equal(buffer.Buffer, read.Buffer);
+                Assert.Equal(buffer.LineIndiexes, read.LineIndiexes);
+            }
             File.Delete(file);
         }
 

@@ -159,6 +159,10 @@ namespace Tests
 
                     Assert.Equal("AB\r", peer.Receive(3));
                     Assert.Equal("AB\r", Text(form.Buffer, ByteType.Sent));
+
+                    form.rtbCommands.Text = "ff 0d";
+                    form.ProcessShortcut(Keys.Enter | Settings.Default.LineShortcutHexModifier);
+                    Assert.Equal("?\r", peer.Receive(2));
                 });
             }
         }
@@ -200,7 +204,7 @@ namespace Tests
 
                     form.SendBinFile(file);
 
-                    Assert.Equal("AB\rCD\rE\r", peer.Receive(8));
+                    Assert.Equal("ABCDE", peer.Receive(5));
                     Assert.Equal("ABCDE", Text(form.Buffer, ByteType.Sent));
                 });
             }

@@ -1,5 +1,7 @@
+using System;
 using System.Drawing;
 using System.IO.Pipes;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using LanvoTro;
 using Xunit;
@@ -82,6 +84,11 @@ namespace Tests
                     Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
                     rtb.Select(3, 3);
                     Assert.Equal(Color.Green.ToArgb(), rtb.SelectionColor.ToArgb());
+
+                    OutputText noStatus = new OutputText(rtb);
+                    noStatus.Buffer = buffer;
+                    noStatus.Refresh();
+                    Ui.WaitFor(() => rtb.Text == "in\nout");
                 }
             });
         }
@@ -103,6 +110,20 @@ namespace Tests
                 server.WriteByte(10);
                 Assert.Equal(9, client.CharGet());
                 Assert.Equal(10, client.IrqCharGet());
+            }
+
+            foreach (Func<NamedPipeClient, byte> get in new Func<NamedPipeClient, byte>[] { c => c.CharGet(), c => c.IrqCharGet() })
+            {
+                NamedPipeClient closed = new NamedPipeClient();
+                using (NamedPipeServerStream server = new NamedPipeServerStream("NamedPipeServer_WinPowerPV", PipeDirection.InOut))
+                {
+                    server.WaitForConnection();
+                    Ui.WaitFor(closed.IsClientConnected);
+                }
+                Task<byte> reading = Task.Run(() => get(closed));
+                Assert.True(reading.Wait(5000));
+                Assert.Equal(0, reading.Result);
+                Assert.False(closed.IsClientConnected());
             }
         }
     }

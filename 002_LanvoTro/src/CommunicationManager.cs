@@ -207,9 +207,9 @@ namespace LanvoTro
                 {
                     if (ippConnection.IsOpen)
                     {
-                        // Bytes are sent as UTF-8 text, so byte sequences that are not valid UTF-8
-                        // are replaced and do not reach the instrument unchanged.
-                        ippConnection.SendPackage(IppPackageHelper.CreateTextualPackage(Encoding.UTF8.GetString(msg), false));
+                        // The bytes go to the link as they are. A textual package would send them
+                        // as UTF-8 text, which replaces invalid sequences and changes line ends.
+                        ippLink.Write(msg, 0, msg.Length);
                     }
                 }
             }
@@ -232,20 +232,16 @@ namespace LanvoTro
             {
                 if (_portName == ETHERNET_NAME)
                 {
-                    // Close the connection if it is already open.
+                    // Close the connection, open or not, before it is replaced below, so its
+                    // handler is detached and it is disposed.
                     if (ippConnection != null)
                     {
-                        // A connection that exists but is not open is left in place and only
-                        // replaced below, so its handler stays attached and it is not disposed.
-                        if (ippConnection.IsOpen)
-                        {
-                            ippConnection.NewIppPackage -= OnIppConnectionNewIppPackage;
-                            ippConnection.Dispose();
-                            ippConnection = null;
+                        ippConnection.NewIppPackage -= OnIppConnectionNewIppPackage;
+                        ippConnection.Dispose();
+                        ippConnection = null;
 
-                            ((IDisposable)ippLink).Dispose();
-                            ippLink = null;
-                        }
+                        ((IDisposable)ippLink).Dispose();
+                        ippLink = null;
                     }
 
                     ippLink = new EthernetIppLink(_hostNameOrIPAddress, _ethPortNumber);

@@ -25,12 +25,12 @@ namespace LanvoTro
                 case Win32Constants.WM_VSCROLL:
                     // Low byte 4 is SB_THUMBPOSITION. Only a thumb release is snapped to whole
                     // lines; every other scroll request passes through unchanged.
-                    if (((int)m.WParam & 0xff) == 4)
+                    if (((int)m.WParam.ToInt64() & 0xff) == 4)
                     {
                         //have to round size here otherwise scrollbar will not move properly, 
                         //it will always jump some specifc amounts of pixels
                         var lineHeight = (uint)TextRenderer.MeasureText("A", Control.FromHandle(m.HWnd).Font).Height;
-                        uint pos = (uint)((int)m.WParam) >> 16;
+                        uint pos = (uint)((int)m.WParam.ToInt64()) >> 16;
 
                         //this is where we will end up, we have to make sure its alligned with a line
                         pos = pos / lineHeight * lineHeight;
@@ -40,7 +40,7 @@ namespace LanvoTro
                         pos <<= 16;    //move the position back to the high word
                         pos &= 0xffff0000;    //we need low WORD to be zero (MAKEWPARAM macro)
 
-                        m.WParam = (IntPtr)(pos | ((int)m.WParam & 0xff));
+                        m.WParam = (IntPtr)(pos | ((int)m.WParam.ToInt64() & 0xff));
 
                         base.WndProc(ref m);
                     }
@@ -52,12 +52,15 @@ namespace LanvoTro
                 // Mouse wheel scroll message
                 case Win32Constants.WM_MOUSEWHEEL:
                     // This block converts the delta value to be either +1 or -1.
-                    int value = (int)m.WParam >> 16; // The wheel delta is in the high word.
+                    // The wheel delta is in the high word. A 64-bit wParam can be above int's range,
+                    // so its low 32 bits are taken.
+                    int value = (int)m.WParam.ToInt64() >> 16;
                     // A standard notch of 120 becomes -1 and -120 becomes +1; 240 gives -2.
                     value = -1 * value / 120; // Make the scroll value equal to +1 or -1
                     // The message is not passed to base, so the control's own wheel scrolling
-                    // never runs.
-                    Win32Functions.SendMessage(m.HWnd, Win32Constants.EM_SCROLL, IntPtr.Zero, (IntPtr)(value));
+                    // never runs. EM_SCROLL takes the action in wParam: SB_LINEDOWN (1) for a
+                    // positive value, SB_LINEUP (0) otherwise.
+                    Win32Functions.SendMessage(m.HWnd, Win32Constants.EM_SCROLL, (IntPtr)(value > 0 ? 1 : 0), IntPtr.Zero);
                     break;
                 default:
                     base.WndProc(ref m);

@@ -81,7 +81,7 @@ namespace LanvoTro
                         // Turning lines on restores the leading 0, then rebuilds the line starts
                         // from the bytes already stored.
                         _lineIndexes.Add(0);
-                        for (int i = 1; i < _buffer.Count; i++)
+                        for (int i = 0; i < _buffer.Count; i++)
                         {
                             CheckForNewLine(i); // check all bytes up to last added for new lines
                         }
@@ -140,7 +140,7 @@ namespace LanvoTro
                         this._lineIndexes.Add(bufferEndIndex + 1);
                     }
                     // CRLF
-                    else if (this._buffer.Count >= 2)
+                    else if (bufferEndIndex >= 1)
                     {
                         if ( this._buffer[bufferEndIndex].Byte == 10 &&
                             this._buffer[bufferEndIndex-1].Byte == 13)
@@ -379,10 +379,9 @@ namespace LanvoTro
                 this._lineIndexes.Add(BitConverter.ToInt32(typedata, (i*4) ));
             }
 
-            // Goes through the setter. If the stored flag equals the current one, the loaded line
-            // starts are kept as read. Otherwise the setter's clearing or scanning applies to
-            // them.
-            UseLines = br.ReadBoolean();
+            // The loaded line starts already match the stored flag, so it is set without the
+            // setter's clearing or scanning.
+            _useLines = br.ReadBoolean();
 
             br.Close();
             fs.Close();

@@ -56,6 +56,7 @@ namespace LanvoTro
         {
             if (textBox1.Text == String.Empty)
             {
+                textBox1.BackColor = Color.White;
                 _correct = true;
             }
             else

@@ -68,12 +68,14 @@ namespace LanvoTro
                 Byte[] buffer = new Byte[1];
                 do
                 {
-                    // Repeats until exactly one byte is read.
+                    // Read gives the one byte, or 0 once the server has closed the pipe; the
+                    // client then counts as not connected and the loop ends.
                     if (this.pipeClient.Read(buffer, 0, 1) == 1)
                     {
                         return buffer[0];
                     }
-                } while (true);
+                    this.isConnectedToServer = false;
+                } while (this.isConnectedToServer);
             }
             // 0 is also a valid byte, so a 0 result alone does not show whether the client was
             // connected.
@@ -110,12 +112,14 @@ namespace LanvoTro
                 Byte[] buffer = new Byte[1];
                 do
                 {
-                    // Repeats until exactly one byte is read.
+                    // Read gives the one byte, or 0 once the server has closed the pipe; the
+                    // client then counts as not connected and the loop ends.
                     if (this.pipeClient.Read(buffer, 0, 1) == 1)
                     {
                         return buffer[0];
                     }
-                } while (true);
+                    this.isConnectedToServer = false;
+                } while (this.isConnectedToServer);
             }
             return 0;
         }

@@ -21,6 +21,7 @@ namespace LanvoTro
 
         private BackgroundWorker _bw;
         bool _bwWasBusy;
+        bool _bwRefreshPending;
         bool _bwIsPaused, _bwIsWorking;
         object _bwMutex = new object();
 
@@ -262,6 +263,14 @@ namespace LanvoTro
         /// </summary>
         public void Refresh()
         {
+            // A run in progress still counts _X up and delivers its points, so the reset waits
+            // until that run has completed.
+            if (_bw.IsBusy)
+            {
+                _bwRefreshPending = true;
+                return;
+            }
+
             foreach (Series s in _chart.Series)
                 s.Points.Clear();
 
@@ -299,6 +308,7 @@ namespace LanvoTro
             if (dwa.lineCount >= _buffer.LineIndiexes.Count)
             {
                 e.Result = dwr;
+                _bwIsWorking = false;
                 return;
             }
 
@@ -388,15 +398,24 @@ namespace LanvoTro
         // Callback for processing new data
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failed run adds nothing, but a pending request still starts.
             if (e.Error != null)
             {
+                _bwIsWorking = false;
                 MessageBox.Show("BackgroundWorker [OutputChart]:\n" + e.Error.Message);
+            }
+
+            // A Refresh asked for during the run drops its result and starts again from line 0.
+            if (_bwRefreshPending)
+            {
+                _bwRefreshPending = false;
+                Refresh();
                 return;
             }
 
-            DoWorkResult dwr = e.Result as DoWorkResult;
+            DoWorkResult dwr = e.Error == null ? e.Result as DoWorkResult : null;
 
-            if (dwr.seriesCollection.Count > 0)
+            if (dwr != null && dwr.seriesCollection.Count > 0)
             {
                 // Suspending updates lets the whole batch and the view reset draw once instead of
                 // once per point.
@@ -567,6 +586,12 @@ namespace LanvoTro
                         minX = maxX - _maxPointsOnAdd_X;
                     }
                 }
+                // A single point would give a zero-width axis, so the view is 1 wide as with no
+                // points.
+                if (maxX == minX)
+                {
+                    maxX = minX + 1;
+                }
             }
             catch (ArgumentOutOfRangeException)
             {
@@ -724,7 +749,7 @@ namespace LanvoTro
 
             // A selection with no X extent but a real Y extent resets the horizontal and vertical
             // view instead of zooming.
-            if (selectedMinX >= selectedMaxX && selectedMinY < selectedMaxY)
+            if (selectedMinX == selectedMaxX && selectedMinY < selectedMaxY)
             {
                 ViewReset(false);
             }
@@ -1024,7 +1049,7 @@ namespace LanvoTro
         {
             try
             {
-                if (_rtbStatus.Lines.Length > 1)
+                if (_rtbStatus != null && _rtbStatus.Lines.Length > 1)
                 {
                     int tcin = _rtbStatus.GetFirstCharIndexFromLine(1);     // index of first character on text box line
                     int tlen = _rtbStatus.Lines[1].Length;                  // length of text on text box line
@@ -1092,6 +1117,9 @@ namespace LanvoTro
                     _chart.ApplyPaletteColors();
                     foreach (Series s in _chart.Series)
                     {
+                        // Each series takes one place, NaN until it has a value here, so the
+                        // deltas subtract values of the same series.
+                        _mouseStatus_values.Add(double.NaN);
                         if (s.Points.Count > 0)
                         {
                             double maxX = s.Points.FindMaxByValue("X").XValue;
@@ -1107,7 +1135,7 @@ namespace LanvoTro
                                         _rtbStatus.SelectionColor = s.Color;
                                         _rtbStatus.SelectedText = p.YValues[0].ToString() + " ";
 
-                                        _mouseStatus_values.Add(p.YValues[0]);
+                                        _mouseStatus_values[_mouseStatus_values.Count - 1] = p.YValues[0];
                                     }
 
                             }
@@ -1134,6 +1162,8 @@ namespace LanvoTro
                                 break;
 
                             double deltaY = Math.Abs(_mouseStatus_values[i + 1] - _cursorStatus_values[i + 1]);
+                            if (double.IsNaN(deltaY))
+                                continue;
 
                             // text color
                             _rtbStatus.SelectionColor = _chart.Series[i].Color;
@@ -1176,6 +1206,8 @@ namespace LanvoTro
                     _chart.ApplyPaletteColors();
                     foreach (Series s in _chart.Series)
                     {
+                        // One place per series, as for the mouse values.
+                        _cursorStatus_values.Add(double.NaN);
                         if (s.Points.Count > 0)
                         {
                             double maxX = s.Points.FindMaxByValue("X").XValue;
@@ -1191,7 +1223,7 @@ namespace LanvoTro
                                         _rtbStatus.SelectionColor = s.Color;
                                         _rtbStatus.SelectedText = p.YValues[0].ToString() + " ";
 
-                                        _cursorStatus_values.Add(p.YValues[0]);
+                                        _cursorStatus_values[_cursorStatus_values.Count - 1] = p.YValues[0];
                                     }
 
                             }

@@ -508,12 +508,17 @@ namespace LanvoTro
                 {
                     // Near the end the window is pinned to the last page, e.g. count 100 and 20
                     // visible lines give first index 80; a buffer shorter than a page starts at 0.
+                    // The saved selection lines move as far as the window did.
+                    int shift = _indexFirstLine;
                     _indexFirstLine = _buffer.Buffer.Count - visibleLines;
                     if (_indexFirstLine < 0)
                     {
                         _indexFirstLine = 0;
                     }
                     _highlightedLine = byteIndex - _indexFirstLine;
+                    shift -= _indexFirstLine;
+                    _selectionStart_line += shift;
+                    _selectionEnd_line += shift;
                 }
                 else
                 {

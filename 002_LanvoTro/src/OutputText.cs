@@ -81,9 +81,13 @@ namespace LanvoTro
             // The header is read from the control's current RTF, so this must run before the
             // control's content is used.
             GetRtfHeader();
-            _rtbStatus.SelectionAlignment = HorizontalAlignment.Right;
+            if (_rtbStatus != null)
+            {
+                _rtbStatus.SelectionAlignment = HorizontalAlignment.Right;
+            }
 
-            _lastHighlightedLine = 0;
+            // No line is highlighted yet.
+            _lastHighlightedLine = -1;
             _lastSelLen = 0;
             _lastSelStart = 0;
 
@@ -340,8 +344,9 @@ namespace LanvoTro
         {
             if (e.Error != null)
             {
+                // A failed run inserts nothing, but a pending request and the status still run.
+                _bwIsWorking = false;
                 MessageBox.Show("BackgroundWorker [OutputText]:\n" + e.Error.Message);
-                return;
             }
             else
             {
@@ -575,6 +580,12 @@ namespace LanvoTro
 
         private void UpdateStatus()
         {
+            // The one-argument constructor leaves the object without a status box.
+            if (_rtbStatus == null)
+            {
+                return;
+            }
+
             int last = _rtb.Lines.Length;
             if (last > 0)
             {
@@ -582,7 +593,7 @@ namespace LanvoTro
             }
 
             // Shown 1-based, e.g. 5 entries in Lines give last 4, and highlighted index 2 shows
-            // "3/4". A line past last shows as 0.
+            // "3/4". No highlighted line, or one past last, shows as 0.
             int current = _lastHighlightedLine + 1;
             if (current > last)
             {

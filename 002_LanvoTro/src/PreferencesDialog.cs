@@ -372,6 +372,7 @@ namespace LanvoTro
             {
                 _hexFont = dialog.Font;
             }
+            dialog.Dispose();
         }
 
         private void btnFont_text_Click(object sender, EventArgs e)
@@ -382,6 +383,7 @@ namespace LanvoTro
             {
                 _textFont = dialog.Font;
             }
+            dialog.Dispose();
         }
 
         private void btnFont_commands_Click(object sender, EventArgs e)
@@ -392,6 +394,7 @@ namespace LanvoTro
             {
                 _commandsFont = dialog.Font;
             }
+            dialog.Dispose();
         }
 
         /// <summary>
