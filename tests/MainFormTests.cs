@@ -227,6 +227,13 @@ namespace Tests
 
                 Ui.WaitFor(() => form.rtbText.Text == "saved\n");
                 Assert.Equal("saved\r", Text(form.Buffer, ByteType.Sent));
+
+                File.WriteAllBytes(file, new[] { 0, 0, 4, 10, 10, 1, 1 }.SelectMany(BitConverter.GetBytes).ToArray());
+                Ui.ChooseFile(file);
+                Assert.ThrowsAny<Exception>(() => form.openBufferMenuItem.PerformClick());
+                form.Buffer.AddString("more\r", ByteType.Received);
+                Ui.Call(form, "DisplayNewData");
+                Ui.WaitFor(() => form.rtbText.Text == "more\n");
             });
             File.Delete(file);
         }

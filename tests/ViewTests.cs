@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO.Pipes;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using LanvoTro;
@@ -89,6 +90,12 @@ namespace Tests
                     noStatus.Buffer = buffer;
                     noStatus.Refresh();
                     Ui.WaitFor(() => rtb.Text == "in\nout");
+
+                    buffer.AddString("\rnew", ByteType.Received);
+                    noStatus.DisplayNewData();
+                    Thread.Sleep(300);
+                    noStatus.Refresh();
+                    Ui.WaitFor(() => rtb.Text == "in\nout\nnew");
                 }
             });
         }

@@ -149,20 +149,27 @@ namespace LanvoTro
         }
 
         /// <summary>
-        /// Changes the buffer while the views' workers are paused, then redraws the views.
+        /// Changes the buffer while the views' workers are paused, then redraws the views, also
+        /// when the change throws.
         /// </summary>
         private void ChangeBuffer(Action change)
         {
             _outputText.PauseBW();
             _outputHex.PauseBW();
             _outputChart.PauseBW();
-            change();
-            _outputText.ResumeBW();
-            _outputHex.ResumeBW();
-            _outputChart.ResumeBW();
-            _outputText.Refresh();
-            _outputHex.Refresh();
-            _outputChart.Refresh();
+            try
+            {
+                change();
+            }
+            finally
+            {
+                _outputText.ResumeBW();
+                _outputHex.ResumeBW();
+                _outputChart.ResumeBW();
+                _outputText.Refresh();
+                _outputHex.Refresh();
+                _outputChart.Refresh();
+            }
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ namespace LanvoTro
         /// through DisplayNewData.
         /// </summary>
         private Boolean _bwWasBusy; // Used to track if a BW task was skipped
+        private Boolean _bwRefreshPending; // Used to track if a Refresh waits for the BW task
         private Boolean _bwIsPaused; // Can be used to pause the BW task at a safe point
         private Boolean _bwIsWorking; // Used to indicate if the BW task is at a safe point for pausing
 
@@ -217,6 +218,13 @@ namespace LanvoTro
 
     	public void Refresh()
     	{
+    		// A run in progress would still insert its text after the cleared text, so the redraw
+    		// waits until that run has completed.
+    		if (_bw.IsBusy)
+    		{
+    			_bwRefreshPending = true;
+    			return;
+    		}
     		// With the text cleared, DisplayNewData starts at 0 and redraws the whole buffer.
     		_rtb.Clear();
 			DisplayNewData();
@@ -348,7 +356,8 @@ namespace LanvoTro
                 _bwIsWorking = false;
                 MessageBox.Show("BackgroundWorker [OutputText]:\n" + e.Error.Message);
             }
-            else
+            // The text of a run that a Refresh waited for is dropped; the Refresh draws it all.
+            else if (!_bwRefreshPending)
             {
                 DoWorkResult result = e.Result as DoWorkResult;
                 // An empty result comes from the out-of-range case and changes nothing on screen.
@@ -395,7 +404,12 @@ namespace LanvoTro
 
             // A skipped request triggers one pass over all new data. UpdateStatus then runs when
             // that pass completes.
-            if (_bwWasBusy)
+            if (_bwRefreshPending)
+            {
+                _bwRefreshPending = false;
+                Refresh();
+            }
+            else if (_bwWasBusy)
             {
                 _bwWasBusy = false;
                 DisplayNewData();
