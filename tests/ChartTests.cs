@@ -28,14 +28,23 @@ namespace Tests
             return -1;
         }
 
+        /// <summary>
+        /// A chart with the one area and the first series that the main window's chart has.
+        /// </summary>
+        private static Chart NewChart()
+        {
+            Chart chart = new Chart { Dock = DockStyle.Fill };
+            chart.ChartAreas.Add(new ChartArea());
+            chart.Series.Add("Series 0");
+            return chart;
+        }
+
         [Fact]
         public void L10_NumericLinesBecomeSeriesAndTheViewFollowsThem()
         {
             Ui.Run(() =>
             {
-                Chart chart = new Chart { Dock = DockStyle.Fill };
-                chart.ChartAreas.Add(new ChartArea());
-                chart.Series.Add("Series 0");
+                Chart chart = NewChart();
                 RichTextBox status = new RichTextBox { Dock = DockStyle.Bottom, Text = " " };
                 using (Ui.Show(chart, status))
                 {
@@ -78,9 +87,7 @@ namespace Tests
         {
             Ui.Run(() =>
             {
-                Chart chart = new Chart { Dock = DockStyle.Fill };
-                chart.ChartAreas.Add(new ChartArea());
-                chart.Series.Add("Series 0");
+                Chart chart = NewChart();
                 using (Ui.Show(chart))
                 {
                     InputBuffer buffer = new InputBuffer();
@@ -129,9 +136,7 @@ namespace Tests
         {
             Ui.Run(() =>
             {
-                Chart chart = new Chart { Dock = DockStyle.Fill };
-                chart.ChartAreas.Add(new ChartArea());
-                chart.Series.Add("Series 0");
+                Chart chart = NewChart();
                 using (Ui.Show(chart))
                 {
                     InputBuffer buffer = new InputBuffer();
