@@ -40,7 +40,7 @@ namespace Elsalix.SDK.Ipp
       return encodingValue;
     }
 
-    private Encoding toEnconding(char value)
+    private Encoding toEncoding(char value)
     {
       Encoding encoding;
 
@@ -161,12 +161,12 @@ namespace Elsalix.SDK.Ipp
       {
         // Rounds the base64 length up to a multiple of 4. For example, 5 bytes gives 6.67, which
         // is cut to 6 and padded to 8.
-        long lenght = (long)(values.Count * (4.0 / 3.0));
-        if ((lenght % 4) != 0)
+        long length = (long)(values.Count * (4.0 / 3.0));
+        if ((length % 4) != 0)
         {
-          lenght += (4 - (lenght % 4));
+          length += (4 - (length % 4));
         }
-        char[] encodeValues = new char[lenght];
+        char[] encodeValues = new char[length];
         Convert.ToBase64CharArray(values.ToArray(), 0, values.Count, encodeValues, 0);
 
         return System.Text.Encoding.UTF8.GetBytes(encodeValues);
@@ -253,7 +253,7 @@ namespace Elsalix.SDK.Ipp
       // content and Utf8.
       if (CrcStatus != CrcStatusType.Invalid)
       {
-        encoding = toEnconding((char)(serializedPackage[7]));
+        encoding = toEncoding((char)(serializedPackage[7]));
 
         // Takes the bytes between the first '{' and the next '}'. This relies on encoded content
         // never containing '}' or '{'. After '{', a later '{' is dropped, not added.

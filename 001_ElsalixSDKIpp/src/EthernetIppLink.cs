@@ -226,15 +226,15 @@ namespace Elsalix.SDK.Ipp
     {
       lock (receivedDataLocker)
       {
-        int recived = System.Math.Min(count, receivedData.Count);
+        int received = System.Math.Min(count, receivedData.Count);
 
         // Copies at most the bytes available. The copied bytes are then removed from the front of
         // the buffer.
-        System.Array.Copy(receivedData.Take(count).ToArray(), 0, buffer, offset, recived);
+        System.Array.Copy(receivedData.Take(count).ToArray(), 0, buffer, offset, received);
 
-        receivedData.RemoveRange(0, recived);
+        receivedData.RemoveRange(0, received);
 
-        return recived;
+        return received;
       }
     }
 

@@ -102,7 +102,7 @@ namespace Elsalix.SDK.Ipp
             /// <summary>
             /// Input test outputs.
             /// </summary>
-            private enum TestOuput
+            private enum TestOutput
             {
                 /// <summary>
                 /// IPP package.
@@ -189,26 +189,26 @@ namespace Elsalix.SDK.Ipp
             /// Test input data for IPP package or textual package or error.
             /// </summary>
             /// <returns>Recognition output.</returns>
-            private TestOuput TestAndCorrectInputData()
+            private TestOutput TestAndCorrectInputData()
             {
                 // These two delimiters must match the ones in ParsePackage; both methods locate
                 // the same frame independently.
                 const byte PacketStartByte = (byte)'~';
                 const byte PacketStopByte = (byte)'^';
 
-                TestState TestState = TestState.Idle;
+                TestState state = TestState.Idle;
                 int StartFoundPos = 0;
 
                 // Scans from the front only until the first complete decision, so one call
                 // classifies only the oldest message in the buffer.
                 for (int i = 0; i < dataList.Count; i++)
                 {
-                    if (TestState == TestState.Idle)
+                    if (state == TestState.Idle)
                     {
                         if (dataList[i] == PacketStartByte)
                         {
                             StartFoundPos = i;
-                            TestState = TestState.StartFound;
+                            state = TestState.StartFound;
                         }
                         else
                         {
@@ -216,12 +216,12 @@ namespace Elsalix.SDK.Ipp
                             // as a text line, even if binary frames follow it.
                             if (TextualIppPackage.PossibleLineTerminators.Any(t => (byte)t == dataList[i]))
                             {
-                                TestState = TestState.DetectedTxt;
+                                state = TestState.DetectedTxt;
                                 break;
                             }
                         }
                     }
-                    else if (TestState == TestState.StartFound)
+                    else if (state == TestState.StartFound)
                     {
                         // A repeated start byte restarts the frame there, so bytes after an
                         // earlier, unfinished start are treated as noise and dropped.
@@ -231,18 +231,18 @@ namespace Elsalix.SDK.Ipp
                         }
                         else if (TextualIppPackage.PossibleLineTerminators.Any(t => (byte)t == dataList[i]))
                         {
-                            TestState = TestState.DetectedTxt;
+                            state = TestState.DetectedTxt;
                             break;
                         }
                         else if (dataList[i] == PacketStopByte)
                         {
-                            TestState = TestState.DetectedIpp;
+                            state = TestState.DetectedIpp;
                             break;
                         }
                     }
                 }
 
-                if (TestState == TestState.DetectedIpp)
+                if (state == TestState.DetectedIpp)
                 {
                     // Drops garbage before the last start byte so that ParsePackage can find the
                     // frame with IndexOf. For example, "xy~S..^" becomes "~S..^".
@@ -251,16 +251,16 @@ namespace Elsalix.SDK.Ipp
                         dataList.RemoveRange(0, StartFoundPos);
                     }
 
-                    return TestOuput.Ipp;
+                    return TestOutput.Ipp;
                 }
-                if (TestState == TestState.DetectedTxt)
+                if (state == TestState.DetectedTxt)
                 {
-                    return TestOuput.Txt;
+                    return TestOutput.Txt;
                 }
 
                 // Nothing is returned when the buffer holds only a partial frame or partial line;
                 // the bytes stay for the next receive event.
-                return TestOuput.Nothing;
+                return TestOutput.Nothing;
             }
 
             /// <summary>
@@ -269,9 +269,9 @@ namespace Elsalix.SDK.Ipp
             /// <returns>IPP package or null, if package could not be parsed.</returns>
             private IIppPackage ParsePackage()
             {
-                TestOuput output = TestAndCorrectInputData();
+                TestOutput output = TestAndCorrectInputData();
 
-                if (output == TestOuput.Txt)
+                if (output == TestOutput.Txt)
                 {
                     // Finds the first terminator and then also swallows every directly following
                     // terminator, so "\r\n" closes a single line. For "OK\r\nX" the cut is at 4.
@@ -296,7 +296,7 @@ namespace Elsalix.SDK.Ipp
                     return new TextualIppPackage(packageData);
                 }
 
-                if (output == TestOuput.Ipp)
+                if (output == TestOutput.Ipp)
                 {
                     const byte PacketStartByte = (byte)'~';
                     const byte PacketStopByte = (byte)'^';
@@ -922,7 +922,7 @@ namespace Elsalix.SDK.Ipp
         /// Processes received acknowledge package and stores this acknowledge as last received one.
         /// </summary>
         /// <param name="package">Acknowledge package.</param>
-        private void ProcessReceivedAcknowlePackage(AcknowledgeIppPackage package)
+        private void ProcessReceivedAcknowledgePackage(AcknowledgeIppPackage package)
         {
             if (package != null)
             {
@@ -1078,11 +1078,11 @@ namespace Elsalix.SDK.Ipp
                     packageParser.Add(buffer, noOfReceivedBytes);
                 }
 
-                List<IIppPackage> package = packageParser.Parse();
+                List<IIppPackage> packages = packageParser.Parse();
 
-                if (package.Count > 0)
+                if (packages.Count > 0)
                 {
-                    foreach (IIppPackage p in package)
+                    foreach (IIppPackage p in packages)
                     {
                         BaseIppPackage baseIppPackage = p as BaseIppPackage;
 
@@ -1096,7 +1096,7 @@ namespace Elsalix.SDK.Ipp
 
                         if (p is AcknowledgeIppPackage)
                         {
-                            ProcessReceivedAcknowlePackage(p as AcknowledgeIppPackage);
+                            ProcessReceivedAcknowledgePackage(p as AcknowledgeIppPackage);
                         }
                         else if (p is ControlIppPackage)
                         {
