@@ -259,7 +259,7 @@ namespace Elsalix.SDK.Ipp
 
         // The CRC covers every byte before '!', starting with '~'. For a 20-byte frame that is
         // bytes 0 to 13.
-        List<byte> listData = serializedPackage.ToList().GetRange(0, serializedPackage.ToList().Count - 1 - 5);
+        List<byte> listData = serializedPackage.ToList().GetRange(0, serializedPackage.Length - 1 - 5);
 
         List<byte> listCrcCalc = GetCrc16(listData).ToList();
 

@@ -15,7 +15,6 @@ namespace Elsalix.SDK.Ipp
       crc16Table = new ushort[256];
 
       ushort value;
-      ushort temp;
       ushort CRC_POLYNOMIAL = 0x8408;
       // Each table entry is byte i shifted right eight times, with the polynomial XORed in when
       // the low bit was 1.
@@ -41,7 +40,7 @@ namespace Elsalix.SDK.Ipp
     {
       // Shifts the old CRC down one byte and XORs in the table entry indexed by the low byte of
       // (crc XOR data).
-      return (ushort)(((ushort)((((uint)oldCrc) >> 8) & 0xFFFFFF)) ^ crc16Table[(oldCrc ^ data) & 0xFF]);
+      return (ushort)((oldCrc >> 8) ^ crc16Table[(oldCrc ^ data) & 0xFF]);
     }
 
     public ushort CalculateCrc16(IList<byte> buffer)

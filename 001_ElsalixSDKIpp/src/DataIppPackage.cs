@@ -84,7 +84,7 @@ namespace Elsalix.SDK.Ipp
           }
           else
           {
-            encodeValues.Add((byte)values[i]);
+            encodeValues.Add(values[i]);
           }
         }
 

@@ -193,8 +193,8 @@ namespace Elsalix.SDK.Ipp
             {
                 // These two delimiters must match the ones in ParsePackage; both methods locate
                 // the same frame independently.
-                const byte PacketStartByte = (byte)'~';
-                const byte PacketStopByte = (byte)'^';
+                const byte PacketStartByte = (byte)BaseIppPackage.PACKAGE_START_VALUE;
+                const byte PacketStopByte = (byte)BaseIppPackage.PACKAGE_END_VALUE;
 
                 TestState state = TestState.Idle;
                 int StartFoundPos = 0;
@@ -298,8 +298,8 @@ namespace Elsalix.SDK.Ipp
 
                 if (output == TestOutput.Ipp)
                 {
-                    const byte PacketStartByte = (byte)'~';
-                    const byte PacketStopByte = (byte)'^';
+                    const byte PacketStartByte = (byte)BaseIppPackage.PACKAGE_START_VALUE;
+                    const byte PacketStopByte = (byte)BaseIppPackage.PACKAGE_END_VALUE;
 
                     // These lookups rely on TestAndCorrectInputData having moved the frame to
                     // index 0, so the first '~' and the first '^' bound this frame.

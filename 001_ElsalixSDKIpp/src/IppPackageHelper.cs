@@ -69,8 +69,8 @@ namespace Elsalix.SDK.Ipp
         /// <returns>String containing text from given byte list.</returns>
         static public string ConvertByteListToText(IList<byte> list)
         {
-            // Decodes as UTF-8 whatever the name of the encoding class. A null list throws.
-            return ASCIIEncoding.UTF8.GetString(list.ToArray());
+            // A null list throws.
+            return Encoding.UTF8.GetString(list.ToArray());
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Elsalix.SDK.Ipp
         /// <returns>Byte list with given text.</returns>
         static public IList<byte> ConvertTextToByteList(string text)
         {
-            return ASCIIEncoding.UTF8.GetBytes(text).ToList();
+            return Encoding.UTF8.GetBytes(text).ToList();
         }
     }
 }

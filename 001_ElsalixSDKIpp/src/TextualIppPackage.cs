@@ -105,7 +105,7 @@ namespace Elsalix.SDK.Ipp
                 data = this.content;
             }
 
-            return ASCIIEncoding.UTF8.GetBytes(data);
+            return Encoding.UTF8.GetBytes(data);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace Elsalix.SDK.Ipp
         /// <returns>content data or null, if no content could be retrieved.</returns>
         public IList<byte> GetContent()
         {
-            return ASCIIEncoding.UTF8.GetBytes(this.content).ToList();
+            return Encoding.UTF8.GetBytes(this.content).ToList();
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace Elsalix.SDK.Ipp
             this.waitForAnswer = false;
             // Incoming bytes are decoded as UTF-8, and the trailing terminators are then stripped
             // by SetContent.
-            SetContent(ASCIIEncoding.UTF8.GetString(serializedPackage.ToArray()));
+            SetContent(Encoding.UTF8.GetString(serializedPackage.ToArray()));
         }
     }
 }
