@@ -22,12 +22,12 @@ namespace Tests
         {
             InputBuffer buffer = Sample();
 
-            Assert.Equal(new[] { 0, 3, 7 }, buffer.LineIndiexes);
+            Assert.Equal(new[] { 0, 3, 7 }, buffer.LineIndexes);
 
             buffer.UseLines = false;
-            Assert.Empty(buffer.LineIndiexes);
+            Assert.Empty(buffer.LineIndexes);
             buffer.UseLines = true;
-            Assert.Equal(new[] { 0, 3, 7 }, buffer.LineIndiexes);
+            Assert.Equal(new[] { 0, 3, 7 }, buffer.LineIndexes);
         }
 
         [Fact]
@@ -44,7 +44,7 @@ namespace Tests
 
                 Assert.Equal(28 + 8 * 5 + 3 * 4 + 1, new FileInfo(file).Length);
                 Assert.Equal(buffer.Buffer, read.Buffer);
-                Assert.Equal(buffer.LineIndiexes, read.LineIndiexes);
+                Assert.Equal(buffer.LineIndexes, read.LineIndexes);
             }
             File.Delete(file);
         }
@@ -62,7 +62,7 @@ namespace Tests
             Assert.Equal(buffer.Buffer.Select(b => b.Byte), File.ReadAllBytes(file));
             Assert.Equal(buffer.Buffer.Select(b => b.Byte), read.Buffer.Select(b => b.Byte));
             Assert.All(read.Buffer, b => Assert.Equal(ByteType.Received, b.Type));
-            Assert.Equal(buffer.LineIndiexes, read.LineIndiexes);
+            Assert.Equal(buffer.LineIndexes, read.LineIndexes);
             File.Delete(file);
         }
 
@@ -77,7 +77,7 @@ namespace Tests
             InputBuffer read = (InputBuffer)new BinaryFormatter().Deserialize(stream);
 
             Assert.Equal(buffer.Buffer, read.Buffer);
-            Assert.Equal(buffer.LineIndiexes, read.LineIndiexes);
+            Assert.Equal(buffer.LineIndexes, read.LineIndexes);
             Assert.True(read.UseLines);
         }
     }

@@ -310,8 +310,8 @@ namespace LanvoTro
 
         void OnIppConnectionNewIppPackage(Object sender, EventArgs e)
         {
-            string _data = null;
-            DateTime mNow = DateTime.Now;
+            string data = null;
+            DateTime now = DateTime.Now;
             try
             {
                 IIppPackage package;
@@ -320,10 +320,10 @@ namespace LanvoTro
                 // later event.
                 if (ippConnection.ArePackagesAvailable && ippConnection.ReceivePackage(out package) == IppConnection.ReceiveResult.Ok)
                 {
-                    _data += IppPackageHelper.ConvertByteListToText(package.GetContent());
+                    data += IppPackageHelper.ConvertByteListToText(package.GetContent());
                     // A carriage return ends each package so the display shows one line per
                     // package.
-                    _data += "\r";
+                    data += "\r";
 
                 }
             }
@@ -338,9 +338,9 @@ namespace LanvoTro
                 return;
             }
             // Rise CommDataReceivedEvent event
-            if (_data != null)
+            if (data != null)
             {
-                CommDataReceivedEventArgs args = new CommDataReceivedEventArgs(_data, mNow);
+                CommDataReceivedEventArgs args = new CommDataReceivedEventArgs(data, now);
                 // Throws NullReferenceException if nothing is subscribed, and inside a try-free
                 // path so the exception escapes the handler.
                 DataReceivedEvent(this, args);
@@ -349,14 +349,14 @@ namespace LanvoTro
 
         void comPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            string _data = null;
-            DateTime mNow;
+            string data = null;
+            DateTime now;
             try
             {
-                _data = comPort.ReadExisting();
+                data = comPort.ReadExisting();
                 // The time is taken after the read, so it marks when the data was fetched, not
                 // when the first byte arrived.
-                mNow = DateTime.Now;
+                now = DateTime.Now;
             }
             catch (InvalidOperationException ex)
             {
@@ -368,9 +368,9 @@ namespace LanvoTro
                 return;
             }
             // Rise CommDataReceivedEvent event
-            if (_data != null)
+            if (data != null)
             {
-                CommDataReceivedEventArgs args = new CommDataReceivedEventArgs(_data, mNow);
+                CommDataReceivedEventArgs args = new CommDataReceivedEventArgs(data, now);
                 DataReceivedEvent(this, args);
             }
         }

@@ -61,7 +61,7 @@ namespace LanvoTro
         /// <summary>
         /// Returns the _lineIndexes as a List.
         /// </summary>
-        public List<int> LineIndiexes
+        public List<int> LineIndexes
         {
             get { return this._lineIndexes; }
         }

@@ -204,7 +204,7 @@ namespace LanvoTro
         {
             get { return _isPanning; }
         }
-        public AntiAliasingStyles Antialising
+        public AntiAliasingStyles AntiAliasing
         {
             get
             {
@@ -238,7 +238,7 @@ namespace LanvoTro
                 // This is the count of complete lines, since the last entry only marks where the
                 // next line starts. For example, offsets {0, 10, 22} give 2 lines. With fewer than
                 // two entries nothing is queued.
-                dwa.lineCount = _buffer.LineIndiexes.Count - 1;
+                dwa.lineCount = _buffer.LineIndexes.Count - 1;
 
                 if (dwa.lineCount > 0)
                 {
@@ -305,7 +305,7 @@ namespace LanvoTro
             // The result is empty when the line count no longer fits the buffer's current index
             // list, for example after the buffer was replaced. bw_RunWorkerCompleted then adds
             // nothing.
-            if (dwa.lineCount >= _buffer.LineIndiexes.Count)
+            if (dwa.lineCount >= _buffer.LineIndexes.Count)
             {
                 e.Result = dwr;
                 _bwIsWorking = false;
@@ -320,13 +320,13 @@ namespace LanvoTro
 
             // Each pass turns buffer line i into chart X equal to _X, so _X has to stay in step
             // with lineFirst; Refresh sets both back to 0. The loop stops before lineCount,
-            // because line i needs the end offset LineIndiexes[i + 1].
+            // because line i needs the end offset LineIndexes[i + 1].
             for (int i = dwa.lineFirst; i < dwa.lineCount; i++)
             {
                 // Generate new string from linebuffer
-                byte[] tbyte = new byte[_buffer.LineIndiexes[i + 1] - _buffer.LineIndiexes[i]];
+                byte[] tbyte = new byte[_buffer.LineIndexes[i + 1] - _buffer.LineIndexes[i]];
                 int tbyteIndex = 0;
-                for (int j = _buffer.LineIndiexes[i]; j < _buffer.LineIndiexes[i + 1]; j++)
+                for (int j = _buffer.LineIndexes[i]; j < _buffer.LineIndexes[i + 1]; j++)
                 {
                     tbyte[tbyteIndex] = _buffer.Buffer[j].Byte;
                     tbyteIndex++;
@@ -790,7 +790,7 @@ namespace LanvoTro
         public void PanStart()
         {
             _isPanning = true;
-            CalculatePixelToValueCoeficient();
+            CalculatePixelToValueCoefficient();
         }
         public void PanEnd()
         {
@@ -839,7 +839,7 @@ namespace LanvoTro
             _panLastY = -1;
         }
 
-        private void CalculatePixelToValueCoeficient()
+        private void CalculatePixelToValueCoefficient()
         {
             // Axis units per screen pixel of the inner plot. Position and InnerPlotPosition are
             // percentages, so each is divided by 100. The value is taken once, at pan start, so
@@ -925,13 +925,13 @@ namespace LanvoTro
         // Set intervals for labels - default spacing hack 
         private void IntervalOffsetSet()
         {
-            double axis_pos_x = (float)_chart.ChartAreas[0].AxisX.Minimum;
-            double axis_pos_y = (float)_chart.ChartAreas[0].AxisX.Maximum;
-            double axis_min = (float)_chart.ChartAreas[0].AxisY.Minimum;
-            double axis_max = (float)_chart.ChartAreas[0].AxisY.Maximum;
+            double axisX_min = (float)_chart.ChartAreas[0].AxisX.Minimum;
+            double axisX_max = (float)_chart.ChartAreas[0].AxisX.Maximum;
+            double axisY_min = (float)_chart.ChartAreas[0].AxisY.Minimum;
+            double axisY_max = (float)_chart.ChartAreas[0].AxisY.Maximum;
 
-            double stepX = CalcAxisStepSize(axis_pos_y - axis_pos_x, 20);
-            double stepY = CalcAxisStepSize(axis_max - axis_min, 10);
+            double stepX = CalcAxisStepSize(axisX_max - axisX_min, 20);
+            double stepY = CalcAxisStepSize(axisY_max - axisY_min, 10);
 
             _chart.ChartAreas[0].AxisX.Interval = stepX;
             _chart.ChartAreas[0].AxisX.LabelStyle.Interval = stepX;
@@ -943,8 +943,8 @@ namespace LanvoTro
             // The offset puts the first grid line on a multiple of the step, not at the axis
             // minimum. For example, min 3.7 and step 2 give offset -1.7, so lines fall on 4, 6, 8,
             // and so on.
-            _chart.ChartAreas[0].AxisX.IntervalOffset = -axis_pos_x % stepX;
-            _chart.ChartAreas[0].AxisY.IntervalOffset = -axis_min % stepY;
+            _chart.ChartAreas[0].AxisX.IntervalOffset = -axisX_min % stepX;
+            _chart.ChartAreas[0].AxisY.IntervalOffset = -axisY_min % stepY;
             _chart.ChartAreas[0].AxisX.IntervalOffsetType = DateTimeIntervalType.Number;
             _chart.ChartAreas[0].AxisY.IntervalOffsetType = DateTimeIntervalType.Number;
         }
@@ -989,10 +989,10 @@ namespace LanvoTro
                     index = 0;
 
                 // up
-                if (index >= _buffer.LineIndiexes.Count)
-                    index = _buffer.LineIndiexes.Count - 1;
+                if (index >= _buffer.LineIndexes.Count)
+                    index = _buffer.LineIndexes.Count - 1;
 
-                return _buffer.LineIndiexes[index];
+                return _buffer.LineIndexes[index];
             }
             catch (InvalidOperationException)
             {
@@ -1016,7 +1016,7 @@ namespace LanvoTro
             // is at or before byteIndex, and that line number is the chart X. If the cursor is
             // outside the view, the view keeps its width and is scrolled so the cursor sits one
             // unit inside the edge.
-            int coordinateX = _buffer.LineIndiexes.FindLastIndex(x => x <= byteIndex);
+            int coordinateX = _buffer.LineIndexes.FindLastIndex(x => x <= byteIndex);
 
             // change position
             _chart.ChartAreas[0].CursorX.SetCursorPosition(coordinateX);
@@ -1245,7 +1245,7 @@ namespace LanvoTro
         public void ConfigureFromSettings()
         {
             MaxPointsOnAddX = LanvoTro.Properties.Settings.Default.Chart_MaxPointsOnAdd;
-            Antialising = LanvoTro.Properties.Settings.Default.Chart_AntiAliasing;
+            AntiAliasing = LanvoTro.Properties.Settings.Default.Chart_AntiAliasing;
             ScrollWheelZoomType = LanvoTro.Properties.Settings.Default.Chart_ScrollWheelZoomType;
             ResetVertZoomOnAdd = LanvoTro.Properties.Settings.Default.Chart_ResetVertZoomOnAdd;
         }

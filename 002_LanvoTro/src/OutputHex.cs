@@ -559,10 +559,10 @@ namespace LanvoTro
 
             // The real shift after clamping, e.g. first index 5 with a shift of 10 is clamped to
             // 0, so the real shift is -5 and the highlighted and selected lines move down by 5.
-            int unboundedShift = indexFirstLine - _indexFirstLine;
-            _highlightedLine -= unboundedShift;
-            _selectionStart_line -= unboundedShift;
-            _selectionEnd_line -= unboundedShift;
+            int clampedShift = indexFirstLine - _indexFirstLine;
+            _highlightedLine -= clampedShift;
+            _selectionStart_line -= clampedShift;
+            _selectionEnd_line -= clampedShift;
 
             _indexFirstLine = indexFirstLine;
             DisplayBytes(_indexFirstLine, VisibleLines);

@@ -455,7 +455,7 @@ namespace LanvoTro
             if (byteIndex < 0) return;
 
             int firstLine = _rtb.GetFirstLine();
-            int numVisibeLines = _rtb.GetNumberOfVisibleLines();
+            int numVisibleLines = _rtb.GetNumberOfVisibleLines();
             int lastSelStart = _rtb.SelectionStart;
             int lastSelLen = _rtb.SelectionLength;
 
@@ -525,9 +525,9 @@ namespace LanvoTro
                     {
                         firstLine = line;
                     }
-                    else if (line > (firstLine + numVisibeLines - 1))
+                    else if (line > (firstLine + numVisibleLines - 1))
                     {
-                        firstLine = line - (numVisibeLines - 1);
+                        firstLine = line - (numVisibleLines - 1);
                     }
                 }
             }
@@ -567,7 +567,7 @@ namespace LanvoTro
             int charIndex = _rtb.GetCharIndexFromPosition(new Point(X, Y));
             // Maps to the start of the line containing the character. With lines off the list is
             // empty and FindLast returns 0.
-            return this._buffer.LineIndiexes.FindLast(x => x <= charIndex);
+            return this._buffer.LineIndexes.FindLast(x => x <= charIndex);
         }
 
         private void GetRtfHeader()

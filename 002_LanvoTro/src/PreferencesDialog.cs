@@ -25,7 +25,7 @@ namespace LanvoTro
         private bool _resetVertZoom;
         private bool _scrollOnTextAdd;
         private int _sendBin_packetSize;
-        private int _sendbin_delay_ms;
+        private int _sendBin_delay_ms;
         private Keys _macroModifier;
         private Keys _lineShortcutModifier;
         private Keys _lineShortcutHexModifier;
@@ -113,7 +113,7 @@ namespace LanvoTro
             _resetVertZoom = Settings.Default.Chart_ResetVertZoomOnAdd;
             _scrollOnTextAdd = Settings.Default.Text_ScrollOnTextAdd;
             _sendBin_packetSize = Settings.Default.SendBin_packetSize;
-            _sendbin_delay_ms = Settings.Default.SendBin_delay_ms;
+            _sendBin_delay_ms = Settings.Default.SendBin_delay_ms;
 
             _macros[0] = Settings.Default.Macro_0;
             _macros[1] = Settings.Default.Macro_1;
@@ -149,7 +149,7 @@ namespace LanvoTro
             cbText_scrollOnTextAdd.Checked = _scrollOnTextAdd;
 
             tbSendBin_packetSize.Text = _sendBin_packetSize.ToString();
-            tbSendBin_delay_ms.Text = _sendbin_delay_ms.ToString();
+            tbSendBin_delay_ms.Text = _sendBin_delay_ms.ToString();
 
             // Each box shows whether its modifier bit is set. Checking it raises CheckedChanged,
             // which rebuilds the same value and re-runs the modifier validation.
@@ -241,7 +241,7 @@ namespace LanvoTro
 
         private void tbSendBin_delay_ms_TextChanged(object sender, EventArgs e)
         {
-            if (Int32.TryParse(tbSendBin_delay_ms.Text, NumberStyles.Integer, _numberFormat, out _sendbin_delay_ms))
+            if (Int32.TryParse(tbSendBin_delay_ms.Text, NumberStyles.Integer, _numberFormat, out _sendBin_delay_ms))
             {
                 tbSendBin_delay_ms.BackColor = Color.White;
                 _correct_sendBin_delay_ms = true;
@@ -410,7 +410,7 @@ namespace LanvoTro
             Settings.Default.Text_ScrollOnTextAdd = _scrollOnTextAdd;
 
             Settings.Default.SendBin_packetSize = _sendBin_packetSize;
-            Settings.Default.SendBin_delay_ms = _sendbin_delay_ms;
+            Settings.Default.SendBin_delay_ms = _sendBin_delay_ms;
 
             Settings.Default.Macro_0 = _macros[0];
             Settings.Default.Macro_1 = _macros[1];
