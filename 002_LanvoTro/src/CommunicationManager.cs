@@ -240,7 +240,7 @@ namespace LanvoTro
                         ippConnection.Dispose();
                         ippConnection = null;
 
-                        ((IDisposable)ippLink).Dispose();
+                        ippLink.Dispose();
                         ippLink = null;
                     }
 
@@ -386,7 +386,7 @@ namespace LanvoTro
                         ippConnection.NewIppPackage -= OnIppConnectionNewIppPackage;
                         ippConnection.Dispose();
                         ippConnection = null;
-                        ((IDisposable)ippLink).Dispose();
+                        ippLink.Dispose();
                     }
                     return string.Empty;
                 }

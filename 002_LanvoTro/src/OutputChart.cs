@@ -808,11 +808,11 @@ namespace LanvoTro
             // PanEnd does not move the view.
             if (_panLastX != -1)
             {
-                dx = (float)(X - _panLastX);
+                dx = X - _panLastX;
             }
             if (_panLastY != -1)
             {
-                dy = (float)(Y - _panLastY);
+                dy = Y - _panLastY;
             }
 
             dx *= _pixelToValueCoefX;
@@ -959,8 +959,8 @@ namespace LanvoTro
             double dm;
 
             // Calculate the step size
-            d1 = (double)Math.Floor(Math.Log10(temp));
-            dm = (double)Math.Pow(10, d1);
+            d1 = Math.Floor(Math.Log10(temp));
+            dm = Math.Pow(10, d1);
 
             double mag = (int)((temp / dm) + 0.5);
 

@@ -406,8 +406,7 @@ namespace LanvoTro
                 return;
             }
             DoWorkResult result = e.Result as DoWorkResult;
-            IntPtr eventmask = System.IntPtr.Zero;
-            eventmask = Win32.Win32Functions.StopRepaint(_rtb.Handle);
+            IntPtr eventmask = Win32.Win32Functions.StopRepaint(_rtb.Handle);
 
             // Clears the highlight colour left from the last render before the text is replaced.
             _rtb.SelectAll();
@@ -493,9 +492,9 @@ namespace LanvoTro
                 {
                     // The selection is stored as line and column so it can be restored after the
                     // text is rebuilt.
-                    _selectionStart_line = (int)_rtb.GetLineFromCharIndex(_rtb.SelectionStart);
+                    _selectionStart_line = _rtb.GetLineFromCharIndex(_rtb.SelectionStart);
                     _selectionStart_index = _rtb.SelectionStart - _rtb.GetFirstCharIndexFromLine(_selectionStart_line);
-                    _selectionEnd_line = (int)_rtb.GetLineFromCharIndex(_rtb.SelectionStart + _rtb.SelectionLength);
+                    _selectionEnd_line = _rtb.GetLineFromCharIndex(_rtb.SelectionStart + _rtb.SelectionLength);
                     _selectionEnd_index = _rtb.SelectionStart + _rtb.SelectionLength - _rtb.GetFirstCharIndexFromLine(_selectionEnd_line);
                 }
                 int visibleLines = VisibleLines;

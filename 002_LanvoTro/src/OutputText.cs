@@ -266,32 +266,32 @@ namespace LanvoTro
                 for (int i = args.startIndex; i < args.size; i++)
                 {
                     currentColor = _buffer.Buffer[i].ToColor();
-                    if (_buffer.Buffer[i].Byte == (byte)0)
+                    if (_buffer.Buffer[i].Byte == 0)
                     {
                         // NUL is shown as '.' to keep one character per byte.
-                        s = System.Text.Encoding.ASCII.GetString(new byte[1] {(byte)'.'});
+                        s = ".";
                     }
-                    else if (_buffer.Buffer[i].Byte == (byte)10)
+                    else if (_buffer.Buffer[i].Byte == 10)
                     {
                         // LF becomes a space so CRLF gives a single line break while still taking
                         // one character.
                         s = " ";
                     }
-                    else if (_buffer.Buffer[i].Byte == (byte)13)
+                    else if (_buffer.Buffer[i].Byte == 13)
                     {
                         s = "\\par ";
                     }
-                    else if (_buffer.Buffer[i].Byte == (byte)92)
+                    else if (_buffer.Buffer[i].Byte == 92)
                     {
                         // Backslash and braces are RTF control characters and must be escaped to
                         // appear as text.
                         s = "\\\\";
                     }
-                    else if (_buffer.Buffer[i].Byte == (byte)123)
+                    else if (_buffer.Buffer[i].Byte == 123)
                     {
                         s = "\\{";
                     }
-                    else if (_buffer.Buffer[i].Byte == (byte)125)
+                    else if (_buffer.Buffer[i].Byte == 125)
                     {
                         s = "\\}";
                     }
@@ -363,8 +363,7 @@ namespace LanvoTro
                 // An empty result comes from the out-of-range case and changes nothing on screen.
                 if (result.text != "")
                 {
-                    IntPtr hPaint = IntPtr.Zero;
-                    hPaint = Win32Functions.StopRepaint(_rtb.Handle);
+                    IntPtr hPaint = Win32Functions.StopRepaint(_rtb.Handle);
                     // Inserting through SelectedRtf moves the selection, so the first visible line
                     // and the selection are saved first.
                     int scroll_pos = _rtb.GetFirstLine();
@@ -489,8 +488,7 @@ namespace LanvoTro
                 return;
             }
             
-            IntPtr hPaint = IntPtr.Zero;
-            hPaint = Win32Functions.StopRepaint(_rtb.Handle);
+            IntPtr hPaint = Win32Functions.StopRepaint(_rtb.Handle);
            
             try
             {
